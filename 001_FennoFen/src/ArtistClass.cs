@@ -1,0 +1,78 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+namespace FennoFen
+{
+    /// <summary>
+    /// COM coclass for the artist table; the Guid selects the native class that is created.
+    /// </summary>
+    [Guid("F13DBDFB-6423-4496-A4CE-67927416642E")]
+    [TypeLibType(TypeLibTypeFlags.FCanCreate)]
+    [ClassInterface(ClassInterfaceType.None)]
+    [ComImport]
+    public class ArtistClass : IArtist, Artist
+    {
+        /// <summary>
+        /// DispIds 1 to 14 mirror IArtist in both number and order, since the vtable order and the
+        /// dispatch ids must stay aligned.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1)]
+        public virtual extern void Query([In][MarshalAs(UnmanagedType.BStr)] string SQLString);
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(2)]
+        public virtual extern void Requery();
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(3)]
+        public virtual extern void Insert();
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(4)]
+        public virtual extern void Update();
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(5)]
+        public virtual extern void Delete();
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(6)]
+        public virtual extern void First();
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(7)]
+        public virtual extern void Last();
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(8)]
+        public virtual extern void Next();
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(9)]
+        public virtual extern void Prev();
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(10)]
+        public virtual extern bool IsFirst();
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(11)]
+        public virtual extern bool IsLast();
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(12)]
+        public virtual extern int GetRecordCount();
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(13)]
+        public virtual extern int GetCurrentId();
+
+        /// <summary>
+        /// Positions the cursor by record id rather than by index.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(14)]
+        public virtual extern void SetCurrentId([In] int currentId);
+    }
+}
