@@ -34,7 +34,7 @@ namespace SpeechAudio
         public int Progress = 0;
         public String AudioFormatName;
 
-        public FlameReader.SpeakState State = FlameReader.SpeakState.SSreadly;
+        public NewToolBar.SpeakState State = NewToolBar.SpeakState.S_READY;
 
         /// <summary>
         /// Private constructor; GetInstance() is the only way to create an engine. The format name
@@ -345,9 +345,9 @@ namespace SpeechAudio
                     Array pData = mm2.ReadFile(b1);
 
                     // This converts the array length to frames per channel. For example, 88200
-                    // interleaved stereo values give (88200 + 1) / 2 = 44100. A read that returns
+                    // interleaved stereo values give 88200 / 2 = 44100. A read that returns
                     // less than one frame ends the loop, which is how end of file is detected.
-                    long granules = (pData.Length + 1) / (int)mm2.nChannels;
+                    long granules = pData.Length / (int)mm2.nChannels;
 
                     if (granules < 1)
                     {
@@ -386,7 +386,7 @@ namespace SpeechAudio
         /// <summary>
         /// Same teardown as SpeakToTempFile: after this runs, the voice COM object is released and
         /// Instance is null, so the next caller of GetInstance() gets a new engine. Any exception
-        /// is swallowed, and then State is not reset to SSreadly.
+        /// is swallowed, and then State is not reset to S_READY.
         /// </summary>
         public void SpeakToFile(string filePath, string text, int option)
         {
@@ -409,7 +409,7 @@ namespace SpeechAudio
                 Application.DoEvents();
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(150);
-                this.State = FlameReader.SpeakState.SSreadly;
+                this.State = NewToolBar.SpeakState.S_READY;
                 TtsEngine.Instance = null;
                 Marshal.ReleaseComObject(this._voice);
             }

@@ -45,6 +45,36 @@ namespace NewToolBar
         {
         }
 
+        /// <summary>
+        /// Word hands in itself and the add-in object. Loaded after Word's start, the toolbar is
+        /// built at once; at Word's start it waits for OnStartupComplete.
+        /// </summary>
+        public void OnConnection(object application, Extensibility.ext_ConnectMode connectMode, object addInInst, ref Array custom)
+        {
+            applicationObject = application;
+            addInInstance = addInInst;
+            CurApplication = (Microsoft.Office.Interop.Word.Application)application;
+            if (connectMode != Extensibility.ext_ConnectMode.ext_cm_Startup)
+            {
+                OnStartupComplete(ref custom);
+            }
+        }
+
+        /// <summary>
+        /// The toolbar carries the name OnBeginShutdown deletes. Each button's tag is its English
+        /// function, whatever the caption's language.
+        /// </summary>
+        public void OnStartupComplete(ref Array custom)
+        {
+            bool blnCN = clsPublic.glbLangVersion == 0;
+            string strOnAction = "!<NewToolBarForWord.Connect>";
+            cmdToolBar = AddToolbar("昕辰科技");
+            cmdBbtnRead = AddButton(cmdToolBar, blnCN ? "朗读" : "Read", "Read", strOnAction, 0, blnCN ? Properties.Resources.SmallPlayCN : Properties.Resources.SmallPlayEN, new Microsoft.Office.Core._CommandBarButtonEvents_ClickEventHandler(cmdBbtnRead_Click));
+            cmdBbtnStop = AddButton(cmdToolBar, blnCN ? "停止" : "Stop", "Stop", strOnAction, 0, blnCN ? Properties.Resources.SmallStopCN : Properties.Resources.SmallStopEN, new Microsoft.Office.Core._CommandBarButtonEvents_ClickEventHandler(cmdBbtnStop_Click));
+            cmdBbtnSave = AddButton(cmdToolBar, blnCN ? "保存" : "Save", "Save", strOnAction, 0, blnCN ? Properties.Resources.SmallSaveCN : Properties.Resources.SmallSaveEN, new Microsoft.Office.Core._CommandBarButtonEvents_ClickEventHandler(cmdBbtnSave_Click));
+            cmdBbtnOption = AddButton(cmdToolBar, blnCN ? "选项" : "Option", "Option", strOnAction, 0, blnCN ? Properties.Resources.SmallOptionCN : Properties.Resources.SmallOptionEN, new Microsoft.Office.Core._CommandBarButtonEvents_ClickEventHandler(cmdBbtnOption_Click));
+        }
+
 
         private Microsoft.Office.Core.CommandBar AddToolbar(string pToolbarName)
         {
@@ -183,7 +213,7 @@ namespace NewToolBar
                 clsPublic.HadInstantiate = false;
             }
 
-            Type objType = Type.GetTypeFromProgID("Wscript.Shell");
+            Type objType = typeof(WScript.Shell);
             object objShell = Activator.CreateInstance(objType);
             string strKey = "";
             Bitmap objBitmap = null;
@@ -460,7 +490,7 @@ namespace NewToolBar
                     frmFlash.Top = 1;
                     frmFlash.Show();
 
-                    Type objType = Type.GetTypeFromProgID("Wscript.Shell");
+                    Type objType = typeof(WScript.Shell);
                     object objShell = Activator.CreateInstance(objType);
 
                     //Set voice
