@@ -8,6 +8,8 @@ namespace Microsoft.Office.Core
 {
     public enum MsoBarPosition { msoBarLeft = 0, msoBarTop = 1, msoBarRight = 2, msoBarBottom = 3, msoBarFloating = 4 }
     public enum MsoControlType { msoControlButton = 1 }
+    public enum MsoShapeType { msoAutoShape = 1, msoPicture = 13, msoPlaceholder = 14, msoMedia = 16, msoTextBox = 17, msoScriptAnchor = 18, msoTable = 19 }
+    public enum MsoTriState { msoTrue = -1, msoFalse = 0 }
     public enum MsoButtonStyle { msoButtonAutomatic = 0, msoButtonIcon = 1, msoButtonCaption = 2, msoButtonIconAndCaption = 3 }
 
     public delegate void _CommandBarButtonEvents_ClickEventHandler(CommandBarButton Ctrl, ref bool CancelDefault);

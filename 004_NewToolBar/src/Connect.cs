@@ -56,6 +56,36 @@ namespace NewToolBar
 			
 		}
 
+		/// <summary>
+		/// PowerPoint hands in itself and the add-in object. Loaded after PowerPoint's start, the
+		/// toolbar is built at once; at its start it waits for OnStartupComplete.
+		/// </summary>
+		public void OnConnection(object application, Extensibility.ext_ConnectMode connectMode, object addInInst, ref System.Array custom)
+		{
+			applicationObject = application;
+			addInInstance = addInInst;
+			CurApplication = (POWERPOINT.Application)application;
+			if(connectMode != Extensibility.ext_ConnectMode.ext_cm_Startup)
+			{
+				OnStartupComplete(ref custom);
+			}
+		}
+
+		/// <summary>
+		/// The toolbar carries the name OnBeginShutdown deletes. Each button's tag is its English
+		/// function, whatever the caption's language.
+		/// </summary>
+		public void OnStartupComplete(ref System.Array custom)
+		{
+			bool blnCN = clsPublic.glbLangVersion == 0;
+			string strOnAction = "!<NewToolBarForPowerPoint.Connect>";
+			cmdToolBar = AddToolbar("valmeno");
+			cmdBbtnRead = AddButton(cmdToolBar, blnCN ? "朗读" : "Read", "Read", strOnAction, 0, blnCN ? Resources.SmallPlayCN : Resources.SmallPlayEN, new _CommandBarButtonEvents_ClickEventHandler(cmdBbtnRead_Click));
+			cmdBbtnStop = AddButton(cmdToolBar, blnCN ? "停止" : "Stop", "Stop", strOnAction, 0, blnCN ? Resources.SmallStopCN : Resources.SmallStopEN, new _CommandBarButtonEvents_ClickEventHandler(cmdBbtnStop_Click));
+			cmdBbtnSave = AddButton(cmdToolBar, blnCN ? "保存" : "Save", "Save", strOnAction, 0, blnCN ? Resources.SmallSaveCN : Resources.SmallSaveEN, new _CommandBarButtonEvents_ClickEventHandler(cmdBbtnSave_Click));
+			cmdBbtnOption = AddButton(cmdToolBar, blnCN ? "选项" : "Option", "Option", strOnAction, 0, blnCN ? Resources.SmallOptionCN : Resources.SmallOptionEN, new _CommandBarButtonEvents_ClickEventHandler(cmdBbtnOption_Click));
+		}
+
 		private CommandBar AddToolbar(string pToolbarName)
 		{
 			CommandBar commandBar = null;
@@ -225,7 +255,7 @@ namespace NewToolBar
                 cSpeaker.EventReadEnded += new clsSpeaker.ReadEnded(cSpeaker_EventReadEnded);               
 				clsPublic.HadInstantiate = false;
 			}
-            Type t = System.Type.GetTypeFromProgID("Wscript.Shell"); 
+            Type t = typeof(WScript.Shell); 
 			Object MyWFS; 
 			MyWFS = Activator.CreateInstance(t); 
 
@@ -432,7 +462,7 @@ namespace NewToolBar
 						strReadText="No slide is selected";
 					}
 
-					Type t = System.Type.GetTypeFromProgID("Wscript.Shell"); 
+					Type t = typeof(WScript.Shell); 
 					Object MyWFS; 
 					MyWFS = Activator.CreateInstance(t); 
 
@@ -793,9 +823,7 @@ namespace NewToolBar
 					}
 					table=null;
 					break;
-				// Text boxes contribute no text here.
 				case Microsoft.Office.Core.MsoShapeType.msoTextBox:
-					break;
 				case Microsoft.Office.Core.MsoShapeType.msoScriptAnchor:
 				default:
 					if(pSharp.HasTextFrame == Microsoft.Office.Core.MsoTriState.msoTrue)

@@ -3,10 +3,13 @@
 // named on the command line and prints what a user would see.
 //
 //   Host.exe word FILE.txt [BUTTON ...]
+//   Host.exe powerpoint FILE.txt [BUTTON ...]
 //
 // A BUTTON is a button's function (Read, Stop, Save, Option). Save=PATH answers the save
 // dialog with PATH (Save= cancels it); a number lets the message loop run that many
-// milliseconds; sel=START,END selects a range first. Message boxes are answered with OK and
+// milliseconds; sel=... selects first: in Word sel=START,END, in PowerPoint sel=none,
+// sel=slide:N, sel=shapes:N:I,J (shapes I and J of slide N) or sel=text:N:I:START,LENGTH
+// (characters of shape I, START counted from 1). Message boxes are answered with OK and
 // the options window with Cancel. After the last button the message loop runs until reading
 // ends.
 using System;
@@ -17,6 +20,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Extensibility;
 using Microsoft.Office.Core;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using Word = Microsoft.Office.Interop.Word;
 
 namespace Examples
@@ -125,27 +129,62 @@ namespace Examples
         [STAThread]
         public static int Main(string[] args)
         {
-            if (args.Length < 2 || args[0] != "word")
+            if (args.Length < 2 || !new[] { "word", "powerpoint" }.Contains(args[0]))
             {
-                Console.WriteLine("usage: Host.exe word FILE.txt [Read|Stop|Save=PATH|Option|MILLISECONDS|sel=START,END ...]");
+                Console.WriteLine("usage: Host.exe word|powerpoint FILE.txt [Read|Stop|Save=PATH|Option|MILLISECONDS|sel=... ...]");
                 return 2;
             }
-            Word.Application objWord = new Word.Application();
-            object objFile = args[1];
-            objWord.Documents.Open(ref objFile);
-            IDTExtensibility2 objAddIn = Connect(objWord, "NewToolBarForWord.Connect");
-            CommandBar objBar = objWord.CommandBars["昕辰科技"];
+            CommandBars objBars;
+            string strBar;
+            IDTExtensibility2 objAddIn;
+            Func<string> fnSeen;
+            Action<string[]> fnSelect;
+            if (args[0] == "word")
+            {
+                Word.Application objWord = new Word.Application();
+                object objFile = args[1];
+                objWord.Documents.Open(ref objFile);
+                objAddIn = Connect(objWord, "NewToolBarForWord.Connect");
+                objBars = objWord.CommandBars;
+                strBar = "昕辰科技";
+                fnSeen = () => objWord.ActiveDocument == null ? "Word has quit" : "selection " + objWord.Selection.Start + "-" + objWord.Selection.End + " \"" + objWord.Selection.Text.Replace("\r", "\\r") + "\"";
+                fnSelect = a => objWord.Selection.SetRange(int.Parse(a[0]), int.Parse(a[1]));
+            }
+            else
+            {
+                PowerPoint.Application objPowerPoint = new PowerPoint.Application();
+                objPowerPoint.Presentations.Open(args[1]);
+                objAddIn = Connect(objPowerPoint, "NewToolBarForPowerPoint.Connect");
+                objBars = objPowerPoint.CommandBars;
+                strBar = "valmeno";
+                PowerPoint.Slides objSlides = objPowerPoint.ActivePresentation.Slides;
+                fnSeen = delegate
+                {
+                    PowerPoint.Selection objSel = objPowerPoint.ActiveWindow.Selection;
+                    PowerPoint.Slide objSlide = objSel.SlideRange.Count > 0 ? objSel.SlideRange[1] : objSlides[1];
+                    return "selection " + objSel.Type + "; slide shapes: " + string.Join(", ", objSlide.Shapes.Cast<PowerPoint.Shape>().Select(p => p.Type + " " + p.Name))
+                        + "; effects: " + string.Join(", ", objSlide.TimeLine.MainSequence.Cast<PowerPoint.Effect>().Select(e => e.EffectType + " " + e.Shape.Name));
+                };
+                // sel=none, sel=slide:N, sel=shapes:N:I,J, sel=text:N:I:START,LENGTH
+                fnSelect = delegate (string[] a)
+                {
+                    string[] arrSel = a[0].Split(':');
+                    if (arrSel[0] == "none") { objPowerPoint.ActiveWindow.Selection.Unselect(); return; }
+                    PowerPoint.Slide objSlide = objSlides[int.Parse(arrSel[1])];
+                    if (arrSel[0] == "slide") objSlide.Select();
+                    if (arrSel[0] == "shapes") for (int i = 0; i < a.Length; i++) objSlide.Shapes[int.Parse(i == 0 ? arrSel[2] : a[i])].Select(i == 0 ? MsoTriState.msoTrue : MsoTriState.msoFalse);
+                    if (arrSel[0] == "text") objSlide.Shapes[int.Parse(arrSel[2])].TextFrame.TextRange.Characters(int.Parse(arrSel[3]), int.Parse(a[1])).Select();
+                };
+            }
+            CommandBar objBar = objBars[strBar];
             Console.WriteLine("toolbar " + objBar.Name + ": " + string.Join(" | ", objBar.Controls.Cast<CommandBarButton>().Select(b => b.Caption)));
-            CommandBarButton objRead = Button(objWord.CommandBars, "昕辰科技", "Read");
+            CommandBarButton objRead = Button(objBars, strBar, "Read");
             Func<bool> fnReading = () => objRead.Caption == "Pause" || objRead.Caption == "暂停";
             string strLast = "";
             Func<bool> fnWatch = delegate
             {
-                string strNow = objWord.ActiveDocument == null ? "" : objWord.Selection.Start + "-" + objWord.Selection.End;
-                if (strNow != strLast && fnReading())
-                {
-                    Console.WriteLine("  highlight " + strNow + " \"" + objWord.Selection.Text.Replace("\r", "\\r") + "\"");
-                }
+                string strNow = fnSeen();
+                if (strNow != strLast && fnReading()) Console.WriteLine("  " + strNow);
                 strLast = strNow;
                 return false;
             };
@@ -159,23 +198,25 @@ namespace Examples
                 }
                 if (strArg.StartsWith("sel="))
                 {
-                    int[] arrRange = strArg.Substring(4).Split(',').Select(int.Parse).ToArray();
-                    objWord.Selection.SetRange(arrRange[0], arrRange[1]);
+                    fnSelect(strArg.Substring(4).Split(','));
                     continue;
                 }
                 string[] arrButton = strArg.Split('=');
                 if (arrButton.Length > 1) SaveAnswers.Enqueue(arrButton[1]);
-                Button(objWord.CommandBars, "昕辰科技", arrButton[0]).Execute();
+                Button(objBars, strBar, arrButton[0]).Execute();
                 Pump(300, fnWatch);
                 Console.WriteLine("clicked " + arrButton[0] + ": the Read button says " + objRead.Caption);
+                // What is heard: the PowerPoint add-in keeps the text it reads.
+                FieldInfo objHeard = objAddIn.GetType().GetField("strReadText");
+                if (objHeard != null && arrButton[0] == "Read") Console.WriteLine("  reading \"" + objHeard.GetValue(null).ToString().Replace("\r\n", " ") + "\"");
                 foreach (string strMessage in Messages) Console.WriteLine("  message: " + strMessage);
                 Messages.Clear();
             }
             Pump(120000, () => { fnWatch(); return !fnReading(); });
             Pump(300, fnWatch);
-            Console.WriteLine("selection " + objWord.Selection.Start + "-" + objWord.Selection.End + " \"" + objWord.Selection.Text.Replace("\r", "\\r") + "\"");
+            Console.WriteLine(fnSeen());
             Disconnect(objAddIn);
-            Console.WriteLine("disconnected: toolbars left " + objWord.CommandBars.Count + ", document open " + (objWord.ActiveDocument != null));
+            Console.WriteLine("disconnected: toolbars left " + objBars.Count + "; " + fnSeen());
             return 0;
         }
     }
