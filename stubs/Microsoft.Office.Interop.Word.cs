@@ -38,6 +38,7 @@ namespace Microsoft.Office.Interop.Word
             string strText = File.ReadAllText(FileName.ToString()).Replace("\r\n", "\r").Replace('\n', '\r');
             if (!strText.EndsWith("\r")) strText += "\r";
             objApp.ActiveDocument = new Document(strText);
+            objApp.ActiveDocument.Application = objApp;
             return objApp.ActiveDocument;
         }
     }
@@ -52,6 +53,7 @@ namespace Microsoft.Office.Interop.Word
         }
 
         internal string Text;
+        public Application Application { get; internal set; }
         public Range Content { get; private set; }
         internal Selection Selection;
     }

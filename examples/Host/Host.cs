@@ -20,6 +20,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Extensibility;
 using Microsoft.Office.Core;
+using Outlook = Microsoft.Office.Interop.Outlook;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using Word = Microsoft.Office.Interop.Word;
 
@@ -129,9 +130,9 @@ namespace Examples
         [STAThread]
         public static int Main(string[] args)
         {
-            if (args.Length < 2 || !new[] { "word", "powerpoint" }.Contains(args[0]))
+            if (args.Length < 2 || !new[] { "word", "powerpoint", "outlook" }.Contains(args[0]))
             {
-                Console.WriteLine("usage: Host.exe word|powerpoint FILE.txt [Read|Stop|Save=PATH|Option|MILLISECONDS|sel=... ...]");
+                Console.WriteLine("usage: Host.exe word|powerpoint|outlook FILE.txt [Read|Stop|Save=PATH|Option|MILLISECONDS|sel=... ...]");
                 return 2;
             }
             CommandBars objBars;
@@ -139,6 +140,7 @@ namespace Examples
             IDTExtensibility2 objAddIn;
             Func<string> fnSeen;
             Action<string[]> fnSelect;
+            Outlook.Application objOutlook = null;
             if (args[0] == "word")
             {
                 Word.Application objWord = new Word.Application();
@@ -149,6 +151,58 @@ namespace Examples
                 strBar = "昕辰科技";
                 fnSeen = () => objWord.ActiveDocument == null ? "Word has quit" : "selection " + objWord.Selection.Start + "-" + objWord.Selection.End + " \"" + objWord.Selection.Text.Replace("\r", "\\r") + "\"";
                 fnSelect = a => objWord.Selection.SetRange(int.Parse(a[0]), int.Parse(a[1]));
+            }
+            else if (args[0] == "outlook")
+            {
+                objOutlook = new Outlook.Application();
+                List<Outlook.MailItem> lstMails = new List<Outlook.MailItem>();
+                foreach (string strMail in System.IO.File.ReadAllText(args[1]).Replace("\r", "").Split(new[] { "\n\n" }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    Dictionary<string, string> dicFields = strMail.Split('\n').Where(l => l.Contains(':')).ToDictionary(l => l.Substring(0, l.IndexOf(':')).Trim(), l => l.Substring(l.IndexOf(':') + 1).Trim());
+                    Outlook.MailItem objMail = (Outlook.MailItem)objOutlook.CreateItem(Outlook.OlItemType.olMailItem);
+                    objMail.SenderName = dicFields["from"];
+                    objMail.Subject = dicFields["subject"];
+                    objMail.Body = dicFields["body"];
+                    objMail.BodyFormat = dicFields.ContainsKey("format") ? (Outlook.OlBodyFormat)Enum.Parse(typeof(Outlook.OlBodyFormat), "olFormat" + dicFields["format"], true) : Outlook.OlBodyFormat.olFormatHTML;
+                    objMail.Sent = true;
+                    lstMails.Add(objMail);
+                }
+                objAddIn = Connect(objOutlook, "NewToolBarForOutlook.Connect");
+                objBars = objOutlook.ActiveExplorer().CommandBars;
+                strBar = "valmeno";
+                fnSeen = delegate
+                {
+                    Outlook.Inspector objWindow = objOutlook.ActiveInspector();
+                    return objWindow == null ? "no mail window" : "mail window \"" + ((Outlook.MailItem)objWindow.CurrentItem).Subject + "\": " + string.Join(" | ", objWindow.CommandBars.Cast<CommandBar>().Single().Controls.Cast<CommandBarButton>().Select(b => b.Caption));
+                };
+                // sel=I,J (explorer), open=I (a mail window), open=new, open=word:I (Word as
+                // editor), text=WORDS (selected in the mail window)
+                fnSelect = delegate (string[] a)
+                {
+                    string[] arrSel = a[0].Split('=');
+                    if (arrSel[0] == "sel")
+                    {
+                        objOutlook.ActiveExplorer().ClearSelection();
+                        foreach (string strIndex in new[] { arrSel[1] }.Concat(a.Skip(1)).Where(i => i != "")) objOutlook.ActiveExplorer().AddToSelection(lstMails[int.Parse(strIndex) - 1]);
+                    }
+                    if (arrSel[0] == "open" && arrSel[1] == "new") ((Outlook.MailItem)objOutlook.CreateItem(Outlook.OlItemType.olMailItem)).Display();
+                    else if (arrSel[0] == "open")
+                    {
+                        objOutlook.WordMail = arrSel[1].StartsWith("word:");
+                        lstMails[int.Parse(arrSel[1].Replace("word:", "")) - 1].Display();
+                    }
+                    if (arrSel[0] == "text" && objOutlook.ActiveInspector().EditorType == Outlook.OlEditorType.olEditorHTML)
+                    {
+                        mshtml.IHTMLTxtRange objRange = ((mshtml.HTMLDocument)objOutlook.ActiveInspector().HTMLEditor).body.createTextRange();
+                        if (objRange.findText(arrSel[1])) objRange.select();
+                    }
+                    else if (arrSel[0] == "text")
+                    {
+                        Word.Document objDocument = (Word.Document)objOutlook.ActiveInspector().WordEditor;
+                        int iStart = objDocument.Content.Text.IndexOf(arrSel[1]);
+                        objDocument.Application.Selection.SetRange(iStart, iStart + arrSel[1].Length);
+                    }
+                };
             }
             else
             {
@@ -179,7 +233,12 @@ namespace Examples
             CommandBar objBar = objBars[strBar];
             Console.WriteLine("toolbar " + objBar.Name + ": " + string.Join(" | ", objBar.Controls.Cast<CommandBarButton>().Select(b => b.Caption)));
             CommandBarButton objRead = Button(objBars, strBar, "Read");
-            Func<bool> fnReading = () => objRead.Caption == "Pause" || objRead.Caption == "暂停";
+            // Mail.BUTTON is a button of the active mail window's bar.
+            Func<string, CommandBarButton> fnButton = t => t.StartsWith("Mail.")
+                ? objOutlook.ActiveInspector().CommandBars.Cast<CommandBar>().Single().Controls.Cast<CommandBarButton>().First(b => b.Tag == t.Substring(5))
+                : Button(objBars, strBar, t);
+            Func<CommandBarButton, bool> fnPause = b => b.Caption == "Pause" || b.Caption == "暂停";
+            Func<bool> fnReading = () => fnPause(objRead) || (objOutlook != null && objOutlook.ActiveInspector() != null && fnPause(fnButton("Mail.Read")));
             string strLast = "";
             Func<bool> fnWatch = delegate
             {
@@ -196,6 +255,11 @@ namespace Examples
                     Pump(iWait, fnWatch);
                     continue;
                 }
+                if (args[0] == "outlook" && (strArg.StartsWith("sel=") || strArg.StartsWith("open=") || strArg.StartsWith("text=")))
+                {
+                    fnSelect(strArg.Split(','));
+                    continue;
+                }
                 if (strArg.StartsWith("sel="))
                 {
                     fnSelect(strArg.Substring(4).Split(','));
@@ -203,19 +267,27 @@ namespace Examples
                 }
                 string[] arrButton = strArg.Split('=');
                 if (arrButton.Length > 1) SaveAnswers.Enqueue(arrButton[1]);
-                Button(objBars, strBar, arrButton[0]).Execute();
+                fnButton(arrButton[0]).Execute();
                 Pump(300, fnWatch);
-                Console.WriteLine("clicked " + arrButton[0] + ": the Read button says " + objRead.Caption);
+                Console.WriteLine("clicked " + arrButton[0] + ": its Read button says " + fnButton(arrButton[0].StartsWith("Mail.") ? "Mail.Read" : "Read").Caption);
                 // What is heard: the PowerPoint add-in keeps the text it reads.
                 FieldInfo objHeard = objAddIn.GetType().GetField("strReadText");
-                if (objHeard != null && arrButton[0] == "Read") Console.WriteLine("  reading \"" + objHeard.GetValue(null).ToString().Replace("\r\n", " ") + "\"");
+                if (objHeard != null && arrButton[0] == "Read" && objHeard.GetValue(null).ToString() != "") Console.WriteLine("  reading \"" + objHeard.GetValue(null).ToString().Replace("\r\n", " ") + "\"");
                 foreach (string strMessage in Messages) Console.WriteLine("  message: " + strMessage);
                 Messages.Clear();
             }
             Pump(120000, () => { fnWatch(); return !fnReading(); });
             Pump(300, fnWatch);
             Console.WriteLine(fnSeen());
-            Disconnect(objAddIn);
+            try
+            {
+                Disconnect(objAddIn);
+            }
+            catch (Exception e)
+            {
+                // Office goes on when an add-in fails here.
+                Console.WriteLine("the add-in failed to disconnect: " + e.Message);
+            }
             Console.WriteLine("disconnected: toolbars left " + objBars.Count + "; " + fnSeen());
             return 0;
         }

@@ -49,8 +49,73 @@ namespace NewToolBar
             this.cSpeaker = null;
         }
 
+        /// <summary>
+        /// Outlook hands in itself and the add-in object. Loaded after Outlook's start, the
+        /// toolbars are built at once; at its start they wait for OnStartupComplete.
+        /// </summary>
+        public void OnConnection(object application, Extensibility.ext_ConnectMode connectMode, object addInInst, ref System.Array custom)
+        {
+            this.applicationObject = application;
+            this.addInInstance = addInInst;
+            this.CurApplication = (Microsoft.Office.Interop.Outlook.Application)application;
+            clsPublic.glbOutlookApp = this.CurApplication;
+            if (connectMode != Extensibility.ext_ConnectMode.ext_cm_Startup)
+            {
+                this.OnStartupComplete(ref custom);
+            }
+        }
+
+        /// <summary>
+        /// The explorer gets its toolbar now, and each mail window one when it opens.
+        /// </summary>
+        public void OnStartupComplete(ref System.Array custom)
+        {
+            LoadBar();
+            this.OLInspectors = this.CurApplication.Inspectors;
+            this.OLInspectors.NewInspector += new InspectorsEvents_NewInspectorEventHandler(OLInspectors_NewInspector);
+        }
+
+        /// <summary>
+        /// The explorer's toolbar, named as OnBeginShutdown deletes it. Each button's tag is its
+        /// English function, whatever the caption's language.
+        /// </summary>
         private void LoadBar()
         {
+            bool blnCN = clsPublic.glbLangVersion == 0;
+            string strOnAction = "!<NewToolBarForOutlook.Connect>";
+            this.cmdToolBar = AddToolbar("valmeno");
+            this.cmdBbtnRead = AddButton(this.cmdToolBar, blnCN ? "朗读" : "Read", "Read", strOnAction, 0, blnCN ? NewToolBar.Properties.Resources.SmallPlayCN : NewToolBar.Properties.Resources.SmallPlayEN, new _CommandBarButtonEvents_ClickEventHandler(cmdBbtnRead_Click));
+            this.cmdBbtnStop = AddButton(this.cmdToolBar, blnCN ? "停止" : "Stop", "Stop", strOnAction, 0, blnCN ? NewToolBar.Properties.Resources.SmallStopCN : NewToolBar.Properties.Resources.SmallStopEN, new _CommandBarButtonEvents_ClickEventHandler(cmdBbtnStop_Click));
+            this.cmdBbtnSave = AddButton(this.cmdToolBar, blnCN ? "保存" : "Save", "Save", strOnAction, 0, blnCN ? NewToolBar.Properties.Resources.SmallSaveCN : NewToolBar.Properties.Resources.SmallSaveEN, new _CommandBarButtonEvents_ClickEventHandler(cmdBbtnSave_Click));
+            this.cmdBbtnOption = AddButton(this.cmdToolBar, blnCN ? "选项" : "Option", "Option", strOnAction, 0, blnCN ? NewToolBar.Properties.Resources.SmallOptionCN : NewToolBar.Properties.Resources.SmallOptionEN, new _CommandBarButtonEvents_ClickEventHandler(cmdBbtnOption_Click));
+        }
+
+        /// <summary>
+        /// A mail window gets the bar GetCurButton looks up: a mail that was sent or received gets
+        /// the reading buttons, a new mail its own four.
+        /// </summary>
+        private void OLInspectors_NewInspector(Microsoft.Office.Interop.Outlook.Inspector pInspector)
+        {
+            bool blnCN = clsPublic.glbLangVersion == 0;
+            string strOnAction = "!<NewToolBarForOutlook.Connect>";
+            Microsoft.Office.Core.CommandBar tToolBar = pInspector.CommandBars.Add(blnCN ? "昕辰科技工具条" : "JalriVoBars", MsoBarPosition.msoBarTop, Type.Missing, true);
+            tToolBar.Visible = true;
+            if (((MailItem)pInspector.CurrentItem).Sent)
+            {
+                this.MailToolBar = tToolBar;
+                this.MailBbtnRead = AddButton(tToolBar, blnCN ? "朗读" : "Read", "Read", strOnAction, 0, blnCN ? NewToolBar.Properties.Resources.SmallPlayCN : NewToolBar.Properties.Resources.SmallPlayEN, new _CommandBarButtonEvents_ClickEventHandler(MailBbtnRead_Click));
+                this.MailBbtnStop = AddButton(tToolBar, blnCN ? "停止" : "Stop", "Stop", strOnAction, 0, blnCN ? NewToolBar.Properties.Resources.SmallStopCN : NewToolBar.Properties.Resources.SmallStopEN, new _CommandBarButtonEvents_ClickEventHandler(MailBbtnStop_Click));
+                this.MailBbtnSave = AddButton(tToolBar, blnCN ? "保存" : "Save", "Save", strOnAction, 0, blnCN ? NewToolBar.Properties.Resources.SmallSaveCN : NewToolBar.Properties.Resources.SmallSaveEN, new _CommandBarButtonEvents_ClickEventHandler(MailBbtnSave_Click));
+                this.MailBbtnOption = AddButton(tToolBar, blnCN ? "选项" : "Option", "Option", strOnAction, 0, blnCN ? NewToolBar.Properties.Resources.SmallOptionCN : NewToolBar.Properties.Resources.SmallOptionEN, new _CommandBarButtonEvents_ClickEventHandler(MailBbtnOption_Click));
+            }
+            else
+            {
+                this.NewMailToolBar = tToolBar;
+                this.NewMailBbtnRead = AddButton(tToolBar, blnCN ? "朗读" : "Read", "Read", strOnAction, 0, blnCN ? NewToolBar.Properties.Resources.SmallPlayCN : NewToolBar.Properties.Resources.SmallPlayEN, new _CommandBarButtonEvents_ClickEventHandler(NewMailBbtnRead_Click));
+                this.NewMailBbtnStop = AddButton(tToolBar, blnCN ? "停止" : "Stop", "Stop", strOnAction, 0, blnCN ? NewToolBar.Properties.Resources.SmallStopCN : NewToolBar.Properties.Resources.SmallStopEN, new _CommandBarButtonEvents_ClickEventHandler(NewMailBbtnStop_Click));
+                this.NewMailBbtnSave = AddButton(tToolBar, blnCN ? "保存" : "Save", "Save", strOnAction, 0, blnCN ? NewToolBar.Properties.Resources.SmallSaveCN : NewToolBar.Properties.Resources.SmallSaveEN, new _CommandBarButtonEvents_ClickEventHandler(NewMailBbtnSave_Click));
+                this.NewMailBbtnOption = AddButton(tToolBar, blnCN ? "选项" : "Option", "Option", strOnAction, 0, blnCN ? NewToolBar.Properties.Resources.SmallOptionCN : NewToolBar.Properties.Resources.SmallOptionEN, new _CommandBarButtonEvents_ClickEventHandler(NewMailBbtnOption_Click));
+            }
         }
 
         private Microsoft.Office.Core.CommandBar AddToolbar(string pToolbarName)
@@ -170,7 +235,7 @@ namespace NewToolBar
         #region '起动工具栏事件'
         public void cmdBbtnRead_Click(Microsoft.Office.Core.CommandBarButton pCommandBarButton, ref bool pBool)
         {
-            Type objStype = Type.GetTypeFromProgID("Wscript.Shell");
+            Type objStype = typeof(WScript.Shell);
             Object objShellObj = Activator.CreateInstance(objStype);
             string tRegPath = "";
             Microsoft.Office.Interop.Outlook.Selection tCurSelection;
@@ -354,7 +419,7 @@ namespace NewToolBar
         public void cmdBbtnSave_Click(Microsoft.Office.Core.CommandBarButton pCommandBarButton, ref bool pBool)
         {
             this.glbSelection = "";
-            Type objStype = Type.GetTypeFromProgID("Wscript.Shell");
+            Type objStype = typeof(WScript.Shell);
             Object objShellObj = Activator.CreateInstance(objStype);
             string tRegPath = "";
             FrmFlash frmFlash = new FrmFlash();
@@ -819,7 +884,7 @@ namespace NewToolBar
                 {
                     case SpeakState.S_READY:
                         glbSelection = BuildSelection();
-                        Type objStype = Type.GetTypeFromProgID("Wscript.Shell");
+                        Type objStype = typeof(WScript.Shell);
                         Object objShellObj = Activator.CreateInstance(objStype);
                         string tRegPath = "";
                         glbIsBackCursor = false;
@@ -903,7 +968,7 @@ namespace NewToolBar
         {
             MailItem CurMailItem = (MailItem)this.CurApplication.ActiveInspector().CurrentItem;
 
-            Type objStype = Type.GetTypeFromProgID("Wscript.Shell");
+            Type objStype = typeof(WScript.Shell);
             Object objShellObj = Activator.CreateInstance(objStype);
             string tRegPath = "";
             FrmFlash frmFlash = new FrmFlash();

@@ -21,6 +21,10 @@ namespace NewToolBar
         /// The default voices of the Chinese version, in order of preference.
         /// </summary>
         public static string[] glbVoice = { "莉莉", "安娜" };
+        /// <summary>
+        /// Outlook, kept by the Outlook add-in when it connects.
+        /// </summary>
+        public static Microsoft.Office.Interop.Outlook.Application glbOutlookApp = null;
 
         /// <summary>
         /// The voice's own (English) name for a name of glbVoice; other names come back unchanged.
@@ -50,6 +54,28 @@ namespace NewToolBar
                 if (objOS.Version.Major == 6 && objOS.Version.Minor == 1) return "Windows 7";
             }
             return objOS.Platform.ToString();
+        }
+
+        /// <summary>
+        /// The text selected in the active mail window when its editor offers a selection (Word's
+        /// does); otherwise "".
+        /// </summary>
+        public static string GetActiveInspectorSelectedText()
+        {
+            try
+            {
+                Microsoft.Office.Interop.Outlook.Inspector objInspector = glbOutlookApp.ActiveInspector();
+                if (objInspector.EditorType == Microsoft.Office.Interop.Outlook.OlEditorType.olEditorWord)
+                {
+                    Microsoft.Office.Interop.Word.Selection objSelection = ((Microsoft.Office.Interop.Word.Document)objInspector.WordEditor).Application.Selection;
+                    if (objSelection.Start != objSelection.End)
+                    {
+                        return objSelection.Text;
+                    }
+                }
+            }
+            catch { }
+            return "";
         }
 
         /// <summary>

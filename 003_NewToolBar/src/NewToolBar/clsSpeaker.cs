@@ -25,6 +25,7 @@ namespace NewToolBar
 
         private static clsSpeaker cInstance = null;
         private SpVoice objVoice = null;
+        private int iStream = 0;
 
         private clsSpeaker()
         {
@@ -46,7 +47,7 @@ namespace NewToolBar
         {
             objVoice.AudioOutputStream = null;
             eState = SpeakState.S_READING;
-            objVoice.Speak(pText, SpeechVoiceSpeakFlags.SVSFlagsAsync | SpeechVoiceSpeakFlags.SVSFPurgeBeforeSpeak);
+            iStream = objVoice.Speak(pText, SpeechVoiceSpeakFlags.SVSFlagsAsync | SpeechVoiceSpeakFlags.SVSFPurgeBeforeSpeak);
         }
 
         public void Pause()
@@ -146,8 +147,15 @@ namespace NewToolBar
             }
         }
 
+        /// <summary>
+        /// Only the end of the text last read counts: a stream that a new Read purged ends unheard.
+        /// </summary>
         private void objVoice_EndStream(int StreamNumber, object StreamPosition)
         {
+            if (StreamNumber != iStream)
+            {
+                return;
+            }
             eState = SpeakState.S_READY;
             if (EventReadEnded != null)
             {

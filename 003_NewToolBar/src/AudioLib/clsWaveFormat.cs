@@ -1,0 +1,11 @@
+using System;
+
+namespace AudioLib
+{
+	/// <summary>
+	/// A wave format, edited through IEditFormat.
+	/// </summary>
+	public class clsWaveFormat
+	{
+	}
+}
