@@ -4,12 +4,15 @@
 //
 //   Host.exe word FILE.txt [BUTTON ...]
 //   Host.exe powerpoint FILE.txt [BUTTON ...]
+//   Host.exe outlook FILE.txt [BUTTON ...]
 //
 // A BUTTON is a button's function (Read, Stop, Save, Option). Save=PATH answers the save
 // dialog with PATH (Save= cancels it); a number lets the message loop run that many
 // milliseconds; sel=... selects first: in Word sel=START,END, in PowerPoint sel=none,
 // sel=slide:N, sel=shapes:N:I,J (shapes I and J of slide N) or sel=text:N:I:START,LENGTH
-// (characters of shape I, START counted from 1). Message boxes are answered with OK and
+// (characters of shape I, START counted from 1), in Outlook sel=I,J (mails in the explorer),
+// open=I, open=word:I or open=new (a mail window) and text=WORDS (selected in it), whose
+// buttons are Mail.Read, Mail.Stop, ... The README gives the files' formats. Message boxes are answered with OK and
 // the options window with Cancel. After the last button the message loop runs until reading
 // ends.
 using System;
