@@ -1,10 +1,17 @@
 #!/usr/bin/env bash
 # Builds every part and runs the tests:      ./build.sh
 # Builds, then starts the add-in in its host: ./build.sh word FILE.txt [BUTTON ...]
+# Builds, then runs the FennoFen example:     ./build.sh fennofen [FOLDER]
 set -euo pipefail
 cd "$(dirname "$0")"
+mkdir -p stubs/AudioLibrary2/bin
+gcc -shared -fPIC -O2 -o stubs/AudioLibrary2/bin/libole32.so stubs/AudioLibrary2/AudioLibrary2.c -lsqlite3
+export LD_LIBRARY_PATH="$PWD/stubs/AudioLibrary2/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
 dotnet build tests/Tests.csproj -nologo -v q -clp:ErrorsOnly
-if [ $# -gt 0 ]; then
+if [ "${1:-}" = fennofen ]; then
+  shift
+  exec mono examples/FennoFen/bin/Debug/net48/FennoFenExample.exe "$@"
+elif [ $# -gt 0 ]; then
   exec xvfb-run -a mono examples/Host/bin/Debug/net48/Host.exe "$@"
 fi
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')

@@ -54,5 +54,10 @@ namespace FennoFen
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(50)]
         public virtual extern void Register([In][MarshalAs(UnmanagedType.BStr)] string strUser, [In][MarshalAs(UnmanagedType.BStr)] string strPassword);
+
+        /// <summary>
+        /// Raised by the component after it inserts a record.
+        /// </summary>
+        public virtual extern event _IAudioLibrary2Events_InsertRecordEventHandler InsertRecord;
     }
 }
