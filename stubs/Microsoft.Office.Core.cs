@@ -110,7 +110,7 @@ namespace Microsoft.Office.Core
         public stdole.IPictureDisp Picture { get; set; }
 
         /// <summary>
-        /// The face comes from the clipboard's image.
+        /// Office draws the clipboard's image as the face; here no face is drawn.
         /// </summary>
         public void PasteFace() { }
 

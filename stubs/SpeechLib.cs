@@ -175,7 +175,20 @@ namespace SpeechLib
             return iStream;
         }
 
-        public bool WaitUntilDone(int msTimeout) { return true; }
+        /// <summary>
+        /// Runs the message loop until the device has spoken what it was given (a file stream is
+        /// written by Speak itself) or msTimeout passes (-1: no limit); true when done.
+        /// </summary>
+        public bool WaitUntilDone(int msTimeout)
+        {
+            DateTime dtEnd = msTimeout < 0 ? DateTime.MaxValue : DateTime.Now.AddMilliseconds(msTimeout);
+            while (colWords != null && !blnPaused && DateTime.Now < dtEnd)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(5);
+            }
+            return colWords == null;
+        }
 
         public void Pause() { blnPaused = true; Schedule(); }
 
