@@ -306,8 +306,7 @@ namespace Tests
                 ReadToEnd(Button("Read"));
                 OfficeHost.Disconnect(objAddIn);
                 Assert.Null(objOutlook.ActiveExplorer().CommandBars["valmeno"]);
-                Delegate objEvent = (Delegate)typeof(Addin.clsSpeaker).GetField("EventReadEnded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Addin.clsSpeaker.GetInstance());
-                Assert.DoesNotContain(objAddIn, objEvent == null ? new object[0] : objEvent.GetInvocationList().Select(d => d.Target));
+                Assert.False(Ui.Hooked(Addin.clsSpeaker.GetInstance(), objAddIn));
             });
         }
 

@@ -55,6 +55,15 @@ namespace Tests
         }
 
         /// <summary>
+        /// Whether pAddIn's handler is on the speaker's ReadEnded event.
+        /// </summary>
+        public static bool Hooked(object pSpeaker, object pAddIn)
+        {
+            Delegate objEvent = (Delegate)pSpeaker.GetType().GetField("EventReadEnded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pSpeaker);
+            return objEvent != null && Array.Exists(objEvent.GetInvocationList(), d => d.Target == pAddIn);
+        }
+
+        /// <summary>
         /// Seconds of audio in a PCM WAV file.
         /// </summary>
         public static double WavSeconds(string pPath, out int pRate, out int pChannels)

@@ -232,16 +232,10 @@ namespace Tests
                 Assert.True(PumpWords(10000, () => lstSpoken.Count == 1));
                 Button("Stop").Execute();
                 OfficeHost.Pump(300);
-                Addin.clsSpeaker objSpeaker = Addin.clsSpeaker.GetInstance();
-                Func<int> fnHooked = delegate
-                {
-                    Delegate objEvent = (Delegate)typeof(Addin.clsSpeaker).GetField("EventReadEnded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(objSpeaker);
-                    return objEvent == null ? 0 : objEvent.GetInvocationList().Count(d => d.Target == objAddIn);
-                };
-                Assert.Equal(1, fnHooked());
+                Assert.True(Ui.Hooked(Addin.clsSpeaker.GetInstance(), objAddIn));
                 OfficeHost.Disconnect(objAddIn);
                 Assert.Null(objWord.CommandBars["昕辰科技"]);
-                Assert.Equal(0, fnHooked());
+                Assert.False(Ui.Hooked(Addin.clsSpeaker.GetInstance(), objAddIn));
                 Assert.Null(objWord.ActiveDocument);
             });
         }
