@@ -59,7 +59,7 @@ namespace Microsoft.Office.Interop.Outlook
         public void ClearSelection() { Selection.lstItems.Clear(); }
     }
 
-    public class Selection : IEnumerable
+    public class Selection
     {
         internal List<object> lstItems = new List<object>();
 
@@ -67,8 +67,6 @@ namespace Microsoft.Office.Interop.Outlook
 
         /// <summary>1-based, as in Office.</summary>
         public object this[object Index] { get { return lstItems[(int)Index - 1]; } }
-
-        public IEnumerator GetEnumerator() { return lstItems.GetEnumerator(); }
     }
 
     public class Inspectors : IEnumerable
@@ -77,8 +75,6 @@ namespace Microsoft.Office.Interop.Outlook
         internal Inspector objActive;
 
         public event InspectorsEvents_NewInspectorEventHandler NewInspector;
-
-        public int Count { get { return lstItems.Count; } }
 
         internal void Open(Inspector pInspector)
         {

@@ -268,29 +268,13 @@ namespace Tests
             {
                 string strWav = Path.GetTempFileName() + ".wav";
                 Open();
-                OfficeHost.OnWindow = delegate (Form f)
-                {
-                    OfficeHost.AllControls(f).OfType<TrackBar>().First().Value = -3;
-                    OfficeHost.AllControls(f).OfType<ComboBox>().Last().SelectedItem = "SAFT12kHz16BitMono";
-                    ((IButtonControl)f.AcceptButton).PerformClick();
-                };
-                try
-                {
-                    Button("Option").Execute();
-                    OfficeHost.Pump(1000);
-                }
-                finally
-                {
-                    OfficeHost.OnWindow = null;
-                }
+                Assert.True(Ui.ChooseOptions(Button("Option"), null, -3, "SAFT12kHz16BitMono"));
                 objOutlook.ActiveExplorer().AddToSelection(arrMails[0]);
                 DateTime dtStart = DateTime.Now;
                 ReadToEnd(Button("Read"));
                 Assert.True((DateTime.Now - dtStart).TotalSeconds > 11 * 60.0 / 175);
-                OfficeHost.SaveAnswers.Enqueue(strWav);
-                Button("Save").Execute();
                 int iRate, iChannels;
-                Ui.WavSeconds(strWav, out iRate, out iChannels);
+                Ui.SaveWav(Button("Save"), strWav, out iRate, out iChannels);
                 Assert.Equal(12000, iRate);
                 Assert.Equal(1, iChannels);
             });

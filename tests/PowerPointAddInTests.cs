@@ -172,24 +172,9 @@ namespace Tests
             {
                 string strWav = Path.GetTempFileName() + ".wav";
                 Open();
-                OfficeHost.OnWindow = delegate (Form f)
-                {
-                    OfficeHost.AllControls(f).OfType<ComboBox>().Last().SelectedItem = "SAFT11kHz8BitMono";
-                    ((IButtonControl)f.AcceptButton).PerformClick();
-                };
-                try
-                {
-                    Button("Option").Execute();
-                    OfficeHost.Pump(1000);
-                }
-                finally
-                {
-                    OfficeHost.OnWindow = null;
-                }
-                OfficeHost.SaveAnswers.Enqueue(strWav);
-                Button("Save").Execute();
+                Assert.True(Ui.ChooseOptions(Button("Option"), null, null, "SAFT11kHz8BitMono"));
                 int iRate, iChannels;
-                Ui.WavSeconds(strWav, out iRate, out iChannels);
+                Ui.SaveWav(Button("Save"), strWav, out iRate, out iChannels);
                 Assert.Equal(11025, iRate);
                 Assert.Equal(1, iChannels);
             });

@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Examples;
+using Microsoft.Office.Core;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using Microsoft.Win32;
@@ -52,6 +56,43 @@ namespace Tests
         {
             Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\FlameReader", false);
             Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\JalriVo", false);
+        }
+
+        /// <summary>
+        /// Clicks Option and, in the options window, chooses what is given (null: left as it is)
+        /// and clicks OK; true once the window has closed.
+        /// </summary>
+        public static bool ChooseOptions(CommandBarButton pOption, string pVoice, int? pRate, string pFormat)
+        {
+            Form objShown = null;
+            OfficeHost.OnWindow = delegate (Form f)
+            {
+                objShown = f;
+                ComboBox[] arrCombos = OfficeHost.AllControls(f).OfType<ComboBox>().ToArray();
+                if (pVoice != null) arrCombos[0].SelectedItem = pVoice;
+                if (pRate != null) OfficeHost.AllControls(f).OfType<TrackBar>().First().Value = pRate.Value;
+                if (pFormat != null) arrCombos[1].SelectedItem = pFormat;
+                ((IButtonControl)f.AcceptButton).PerformClick();
+            };
+            try
+            {
+                pOption.Execute();
+                return OfficeHost.Pump(2000, () => objShown != null && objShown.IsDisposed);
+            }
+            finally
+            {
+                OfficeHost.OnWindow = null;
+            }
+        }
+
+        /// <summary>
+        /// Clicks Save, answers the dialog with pPath (a .wav) and measures the file.
+        /// </summary>
+        public static double SaveWav(CommandBarButton pSave, string pPath, out int pRate, out int pChannels)
+        {
+            OfficeHost.SaveAnswers.Enqueue(pPath);
+            pSave.Execute();
+            return WavSeconds(pPath, out pRate, out pChannels);
         }
 
         /// <summary>

@@ -197,24 +197,9 @@ namespace Tests
                 int[] arrRates = { 3, -3 };
                 for (int i = 0; i < 2; i++)
                 {
-                    Form objShown = null;
-                    OfficeHost.OnWindow = delegate (Form f)
-                    {
-                        objShown = f;
-                        List<Control> lstControls = OfficeHost.AllControls(f).ToList();
-                        List<ComboBox> lstCombos = lstControls.OfType<ComboBox>().ToList();
-                        lstCombos[0].SelectedItem = "English (America)";
-                        lstControls.OfType<TrackBar>().First().Value = arrRates[i];
-                        lstCombos[1].SelectedItem = "SAFT8kHz16BitMono";
-                        lstControls.OfType<Button>().First(b => b.Text == "OK" || b.Text == "确定").PerformClick();
-                    };
-                    Button("Option").Execute();
-                    Assert.True(OfficeHost.Pump(2000, () => objShown != null && objShown.IsDisposed));
-                    OfficeHost.OnWindow = null;
-                    OfficeHost.SaveAnswers.Enqueue(Path.Combine(strDir, i + ".wav"));
-                    Button("Save").Execute();
+                    Assert.True(Ui.ChooseOptions(Button("Option"), "English (America)", arrRates[i], "SAFT8kHz16BitMono"));
                     int iRate, iChannels;
-                    arrSeconds[i] = Ui.WavSeconds(Path.Combine(strDir, i + ".wav"), out iRate, out iChannels);
+                    arrSeconds[i] = Ui.SaveWav(Button("Save"), Path.Combine(strDir, i + ".wav"), out iRate, out iChannels);
                     Assert.Equal(8000, iRate);
                     Assert.Equal(1, iChannels);
                 }

@@ -12,9 +12,9 @@
 // sel=slide:N, sel=shapes:N:I,J (shapes I and J of slide N) or sel=text:N:I:START,LENGTH
 // (characters of shape I, START counted from 1), in Outlook sel=I,J (mails in the explorer),
 // open=I, open=word:I or open=new (a mail window) and text=WORDS (selected in it), whose
-// buttons are Mail.Read, Mail.Stop, ... The README gives the files' formats. Message boxes are answered with OK and
-// the options window with Cancel. After the last button the message loop runs until reading
-// ends.
+// buttons are Mail.Read, Mail.Stop, ... The README gives the files' formats. Message boxes
+// are answered with OK and the options window with Cancel. After the last button the message
+// loop runs until reading ends.
 using System;
 using System.Collections.Generic;
 using System.Linq;
