@@ -192,7 +192,7 @@ namespace Tests
                 objRange.select();
                 lstHeard.Clear();
                 ReadToEnd(MailButton("Read"));
-                Assert.Equal(Words("From sender: Al. \rSubject is: Hi. \r26park"), lstHeard);
+                Assert.Equal(Words("From sender: Al. \rSubject is: Hi. \rpark"), lstHeard);
             });
         }
 
@@ -207,7 +207,7 @@ namespace Tests
                 arrMails[0].Display();
                 ((Microsoft.Office.Interop.Word.Document)objOutlook.ActiveInspector().WordEditor).Application.Selection.SetRange(8, 11);
                 ReadToEnd(MailButton("Read"));
-                Assert.Equal(Words("From sender: Al. \rSubject is: Hi. \r26the"), lstHeard);
+                Assert.Equal(Words("From sender: Al. \rSubject is: Hi. \rthe"), lstHeard);
 
                 objOutlook.WordMail = false;
                 arrMails[1].BodyFormat = OL.OlBodyFormat.olFormatPlain;
@@ -219,12 +219,13 @@ namespace Tests
         }
 
         [Fact]
-        public void MailWindowStopAndSave()
+        public void MailWindowStopAndSave_TheBodyOrTheSelectionAfterTheHeader()
         {
             Ui.Run(delegate
             {
-                string strMp3 = Path.GetTempFileName() + ".mp3";
+                string strMp3 = Path.GetTempFileName() + ".mp3", strWav = Path.GetTempFileName() + ".wav", strExpected = Path.GetTempFileName() + ".wav";
                 Open();
+                arrMails[0].Body = "Noon at the park?";
                 arrMails[0].Display();
                 MailButton("Read").Execute();
                 MailButton("Stop").Execute();
@@ -233,6 +234,15 @@ namespace Tests
                 MailButton("Save").Execute();
                 Assert.Equal(new[] { "File Saved Successfully!" }, OfficeHost.Messages);
                 Assert.Equal(0xFF, File.ReadAllBytes(strMp3)[0]);
+
+                mshtml.IHTMLTxtRange objRange = ((mshtml.HTMLDocument)objOutlook.ActiveInspector().HTMLEditor).body.createTextRange();
+                objRange.findText("park");
+                objRange.select();
+                OfficeHost.SaveAnswers.Enqueue(strWav);
+                MailButton("Save").Execute();
+                Addin.clsSpeaker objSpeaker = Addin.clsSpeaker.GetInstance();
+                Assert.True(objSpeaker.SaveToWav(strExpected, "From sender: Al\r. Subject is: Hi\r. park", objSpeaker.GetAudioFormatType("SAFT16kHz16BitStereo")));
+                Assert.Equal(new FileInfo(strExpected).Length, new FileInfo(strWav).Length);
             });
         }
 
@@ -281,10 +291,15 @@ namespace Tests
         }
 
         [Fact]
-        public void Shutdown_DeletesTheExplorerBar_AndDisconnectUnhooksTheSpeaker()
+        public void Shutdown_DeletesTheExplorerBar_WhetherOrNotItRead_AndDisconnectUnhooksTheSpeaker()
         {
             Ui.Run(delegate
             {
+                Open();
+                arrMails[0].Display();
+                OfficeHost.Disconnect(objAddIn);
+                Assert.Null(objOutlook.ActiveExplorer().CommandBars["valmeno"]);
+
                 Open();
                 objOutlook.ActiveExplorer().AddToSelection(arrMails[1]);
                 ReadToEnd(Button("Read"));

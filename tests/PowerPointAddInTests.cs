@@ -181,10 +181,14 @@ namespace Tests
         }
 
         [Fact]
-        public void Shutdown_DeletesTheBar_AndDisconnectUnhooksTheSpeaker()
+        public void Shutdown_DeletesTheBar_WhetherOrNotItRead_AndDisconnectUnhooksTheSpeaker()
         {
             Ui.Run(delegate
             {
+                Open();
+                OfficeHost.Disconnect(objAddIn);
+                Assert.Null(objPowerPoint.CommandBars["valmeno"]);
+
                 Open();
                 ReadNow();
                 OfficeHost.Disconnect(objAddIn);

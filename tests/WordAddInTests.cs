@@ -208,10 +208,15 @@ namespace Tests
         }
 
         [Fact]
-        public void Disconnect_DeletesTheToolbarUnhooksTheSpeakerAndQuitsWord()
+        public void Disconnect_DeletesTheToolbarAndQuitsWord_WhetherOrNotItRead_AndUnhooksTheSpeaker()
         {
             Ui.Run(delegate
             {
+                Open();
+                OfficeHost.Disconnect(objAddIn);
+                Assert.Null(objWord.CommandBars["昕辰科技"]);
+                Assert.Null(objWord.ActiveDocument);
+
                 Open();
                 Button("Read").Execute();
                 Assert.True(PumpWords(10000, () => lstSpoken.Count == 1));
@@ -219,7 +224,6 @@ namespace Tests
                 OfficeHost.Pump(300);
                 Assert.True(Ui.Hooked(Addin.clsSpeaker.GetInstance(), objAddIn));
                 OfficeHost.Disconnect(objAddIn);
-                Assert.Null(objWord.CommandBars["昕辰科技"]);
                 Assert.False(Ui.Hooked(Addin.clsSpeaker.GetInstance(), objAddIn));
                 Assert.Null(objWord.ActiveDocument);
             });

@@ -65,6 +65,7 @@ namespace NewToolBar
 			applicationObject = application;
 			addInInstance = addInInst;
 			CurApplication = (POWERPOINT.Application)application;
+			cSpeaker = clsSpeaker.GetInstance();
 			if(connectMode != Extensibility.ext_ConnectMode.ext_cm_Startup)
 			{
 				OnStartupComplete(ref custom);

@@ -54,6 +54,7 @@ namespace NewToolBar
             applicationObject = application;
             addInInstance = addInInst;
             CurApplication = (Microsoft.Office.Interop.Word.Application)application;
+            cSpeaker = clsSpeaker.GetInstance();
             if (connectMode != Extensibility.ext_ConnectMode.ext_cm_Startup)
             {
                 OnStartupComplete(ref custom);
@@ -664,7 +665,7 @@ namespace NewToolBar
             applicationObject = null;
 
             // Unsubscribing with a new delegate works because delegate equality compares target
-            // and method. If no read or save ever ran, cSpeaker is still null and this throws.
+            // and method.
             cSpeaker.EventHighLightSpokenWord -= new clsSpeaker.HighLightSpokenWord(cSpeaker_EventHighLightSpokenWord);
             cSpeaker.EventReadEnded -= new clsSpeaker.ReadEnded(cSpeaker_EventReadEnded);
             cSpeaker = null;

@@ -282,15 +282,7 @@ namespace Examples
             Pump(120000, () => { fnWatch(); return !fnReading(); });
             Pump(300, fnWatch);
             Console.WriteLine(fnSeen());
-            try
-            {
-                Disconnect(objAddIn);
-            }
-            catch (Exception e)
-            {
-                // Office goes on when an add-in fails here.
-                Console.WriteLine("the add-in failed to disconnect: " + e.Message);
-            }
+            Disconnect(objAddIn);
             Console.WriteLine("disconnected: toolbars left " + objBars.Count + "; " + fnSeen());
             return 0;
         }

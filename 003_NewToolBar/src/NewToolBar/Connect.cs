@@ -59,6 +59,7 @@ namespace NewToolBar
             this.addInInstance = addInInst;
             this.CurApplication = (Microsoft.Office.Interop.Outlook.Application)application;
             clsPublic.glbOutlookApp = this.CurApplication;
+            this.cSpeaker = clsSpeaker.GetInstance();
             if (connectMode != Extensibility.ext_ConnectMode.ext_cm_Startup)
             {
                 this.OnStartupComplete(ref custom);
@@ -394,8 +395,7 @@ namespace NewToolBar
             try
             {
                 CurReadState = olReadState.IsNotReading;
-                // The whole stop is inside an empty catch. If cSpeaker has not been created yet,
-                // the null dereference is silently ignored.
+                // The whole stop is inside an empty catch.
                 cSpeaker.Stop();
                 SetButtonCaption(cmdBbtnRead, "Read");
                 Microsoft.Office.Interop.Outlook.Inspector CurInspector;
@@ -666,8 +666,7 @@ namespace NewToolBar
             this.frmOption = null;
             this.applicationObject = null;
             // The handlers are unhooked before the speaker reference is dropped, so the shared
-            // speaker cannot call back into a disconnected instance. cSpeaker is assumed to be
-            // non-null here.
+            // speaker cannot call back into a disconnected instance.
             this.cSpeaker.EventHighLightSpokenWord -= new clsSpeaker.HighLightSpokenWord(this.cSpeaker_EventHighLightSpokenWord);
             this.cSpeaker.EventReadEnded -= new clsSpeaker.ReadEnded(this.cSpeaker_EventReadEnded);
             this.cSpeaker = null;
@@ -985,14 +984,7 @@ namespace NewToolBar
                 {
                     glbSelection = clsPublic.GetActiveInspectorSelectedText();
                 }
-                if (this.glbSelection.Length != 0)
-                {
-                    // Prepending the number 26 turns it into the text "26" in front of the
-                    // selection, so the saved audio begins by speaking that number whenever a
-                    // selection exists.
-                    this.glbSelection = 26 + this.glbSelection;
-                }
-                else
+                if (this.glbSelection.Length == 0)
                 {
                     this.glbSelection = "Message is: " + CurMailItem.Body;
                 }
@@ -1219,13 +1211,7 @@ namespace NewToolBar
                 {
                     wordString = clsPublic.GetActiveInspectorSelectedText();
                 }
-                if (wordString.Length != 0)
-                {
-                    // As in the save handler, this prepends the text "26" to a non-empty
-                    // selection, so the compared and spoken string starts with that number.
-                    wordString = 26 + wordString;
-                }
-                else
+                if (wordString.Length == 0)
                 {
                     wordString = "Message is: " + this.olMailItem.Body;
                 }
