@@ -1,7 +1,7 @@
 // Stand-in for the Outlook host (Microsoft.Office.Interop.Outlook): mail items (sender,
-// subject, body, sent or not), an explorer with its selection and command bars, and mail
-// windows (inspectors) with their editor and command bars. The editor follows the mail's
-// format (plain text, HTML, rich text), or is Word's when WordMail is set.
+// subject, body, sent or not), meeting requests, an explorer with its selection and command
+// bars, and mail windows (inspectors) with their editor and command bars. The editor follows
+// the mail's format (plain text, HTML, rich text), or is Word's when WordMail is set.
 //
 // Outlook itself has no CommandBars: an add-in reaches the explorer's through late binding,
 // which, on a managed stand-in, cannot read a method as a property. So the application here
@@ -136,5 +136,12 @@ namespace Microsoft.Office.Interop.Outlook
                 : BodyFormat == OlBodyFormat.olFormatRichText ? OlEditorType.olEditorRTF : OlEditorType.olEditorHTML;
             objApp.Inspectors.Open(new Inspector(this, eEditor));
         }
+    }
+
+    /// <summary>
+    /// A meeting request: an item an explorer can hold that is not a mail.
+    /// </summary>
+    public class MeetingItem
+    {
     }
 }

@@ -78,23 +78,27 @@ namespace Tests
         }
 
         [Fact]
-        public void ExplorerRead_SaysWhenNoMailIsSelected_ReadsOneMailWithItsHeader_AndSeveralNumbered()
+        public void ExplorerRead_SaysWhenNoMailIsSelected_ReadsOneMailWithItsHeader_AndSeveralNumbered_PassingOverOtherItems()
         {
             Ui.Run(delegate
             {
                 Open();
                 Button("Read").Execute();
-                Assert.Equal(new[] { "No mail is Selected!" }, OfficeHost.Messages);
+                objOutlook.ActiveExplorer().AddToSelection(new OL.MeetingItem());
+                Button("Read").Execute();
+                Assert.Equal(new[] { "No mail is Selected!", "No mail is Selected!" }, OfficeHost.Messages);
                 Assert.False(Pausable(Button("Read")));
 
+                objOutlook.ActiveExplorer().ClearSelection();
                 objOutlook.ActiveExplorer().AddToSelection(arrMails[0]);
                 ReadToEnd(Button("Read"));
                 Assert.Equal(Words("From sender: Al. \rSubject is : Hi. \rMessage is : Noon?"), lstHeard);
 
                 lstHeard.Clear();
                 objOutlook.ActiveExplorer().AddToSelection(arrMails[1]);
+                objOutlook.ActiveExplorer().AddToSelection(new OL.MeetingItem());
                 ReadToEnd(Button("Read"));
-                Assert.Equal(Words("You have selected 2e-mails. E-Mail Number 1. \rFrom sender : Al. \rSubject is : Hi. \rMessage is : Noon?"
+                Assert.Equal(Words("You have selected 3e-mails. E-Mail Number 1. \rFrom sender : Al. \rSubject is : Hi. \rMessage is : Noon?"
                     + "E-Mail Number 2. \rFrom sender : Bo. \rSubject is : Re. \rMessage is : Yes."), lstHeard);
             });
         }
@@ -147,7 +151,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ExplorerSave_WritesWavAndMp3_AndACancelledDialogShowsNothing()
+        public void ExplorerSave_WritesWavAndMp3_AndACancelledDialogShowsNothing_NorOneWithNoMail()
         {
             Ui.Run(delegate
             {
@@ -161,7 +165,10 @@ namespace Tests
                 Button("Save").Execute();
                 OfficeHost.SaveAnswers.Enqueue("");
                 Button("Save").Execute();
-                Assert.Equal(new[] { "File Saved Successfully!", "File Saved Successfully!" }, OfficeHost.Messages);
+                objOutlook.ActiveExplorer().ClearSelection();
+                objOutlook.ActiveExplorer().AddToSelection(new OL.MeetingItem());
+                Button("Save").Execute();
+                Assert.Equal(new[] { "File Saved Successfully!", "File Saved Successfully!", "No mail is Selected!" }, OfficeHost.Messages);
                 int iRate, iChannels;
                 Assert.True(Ui.WavSeconds(Path.Combine(strDir, "mail.wav"), out iRate, out iChannels) > 1);
                 Assert.Equal(0xFF, File.ReadAllBytes(Path.Combine(strDir, "other.mp3"))[0]);
@@ -319,17 +326,19 @@ namespace Tests
                 Assert.Equal("Kate", Addin.clsCommon.GetVoiceName("VW Kate"));
                 Assert.Equal("", Addin.clsCommon.GetVoiceName("No Such Token"));
 
-                RegistryKey objVoices = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Speech\Voices");
-                objVoices.SetValue("DefaultTokenId", "before");
+                Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Speech\Voices").SetValue("DefaultTokenId", "before");
+                // Read through a key of its own each time: under Mono, SetVoice closing its key
+                // empties every other key open on the same path.
+                Func<object> fnDefault = () => Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Speech\Voices").GetValue("DefaultTokenId");
                 Addin.clsCommon.SetVoice("Nobody");
-                Assert.Equal("before", objVoices.GetValue("DefaultTokenId"));
+                Assert.Equal("before", fnDefault());
                 objOutlook.ActiveExplorer().AddToSelection(arrMails[1]);
                 Button("Read").Execute();
                 Addin.clsCommon.SetVoice("Kate");
-                Assert.Equal("before", objVoices.GetValue("DefaultTokenId"));
+                Assert.Equal("before", fnDefault());
                 Button("Stop").Execute();
                 Addin.clsCommon.SetVoice("Kate");
-                Assert.Equal(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Speech\Voices\Tokens\VW Kate", objVoices.GetValue("DefaultTokenId"));
+                Assert.Equal(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Speech\Voices\Tokens\VW Kate", fnDefault());
             });
         }
     }

@@ -176,7 +176,7 @@ namespace NewToolBar
              
 				NewBtn.Caption = pCaption;
 				NewBtn.Tag = pCaption;
-				NewBtn.OnAction = "!<WordExtCS.Connect>";
+				NewBtn.OnAction = "!<NewToolBarForPowerPoint.Connect>";
 				NewBtn.TooltipText = pCaption;
 
 				// The bitmap reaches PasteFace through the clipboard, which replaces whatever the

@@ -152,7 +152,7 @@ namespace NewToolBar
                 }
                 btnCmd.Caption = pCaption;
                 btnCmd.Tag = pCaption;
-                btnCmd.OnAction = "!<WordExtCS.Connect>";
+                btnCmd.OnAction = "!<NewToolBarForWord.Connect>";
                 btnCmd.TooltipText = pCaption;
                 Clipboard.SetImage(pBitmap);
                 btnCmd.PasteFace();
@@ -672,7 +672,10 @@ namespace NewToolBar
 
             Object paramMissing = Missing.Value;
 
-            CurApplication.Quit(ref paramMissing, ref paramMissing, ref paramMissing);
+            // Word is quit only when it is shutting down; an add-in the user unloads leaves it
+            // running.
+            if (disconnectMode == Extensibility.ext_DisconnectMode.ext_dm_HostShutdown)
+                CurApplication.Quit(ref paramMissing, ref paramMissing, ref paramMissing);
 
             CurApplication = null;
             GC.Collect();

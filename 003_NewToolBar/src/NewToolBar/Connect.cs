@@ -186,7 +186,7 @@ namespace NewToolBar
                 }
                 tCmdBtn.Caption = pCaption;
                 tCmdBtn.Tag = pCaption;
-                tCmdBtn.OnAction = "!<WordExtCS.Connect>";
+                tCmdBtn.OnAction = "!<NewToolBarForOutlook.Connect>";
                 tCmdBtn.TooltipText = pCaption;
                 // PasteFace reads the icon from the clipboard, so this overwrites whatever the
                 // user had copied there.
@@ -255,7 +255,8 @@ namespace NewToolBar
             }
 
             int i = tCurSelection.Count;
-            if (i == 0)
+            // An item that is not a mail, such as a meeting request, counts as no mail selected.
+            if (i == 0 || (i == 1 && !(tCurSelection[1] is Microsoft.Office.Interop.Outlook.MailItem)))
             {
                 if (clsPublic.glbLangVersion == 0)
                     System.Windows.Forms.MessageBox.Show("没有选择邮件！", clsPublic.glbProgramName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
@@ -282,8 +283,6 @@ namespace NewToolBar
                 }
                 if (i == 1)
                 {
-                    // This cast assumes the selected item is a MailItem. Any other item type
-                    // throws, and it is not caught here.
                     this.olMailItem = (Microsoft.Office.Interop.Outlook.MailItem)tCurSelection[1];
                     this.glbSelection = "";
                     this.glbSelection = this.glbSelection + "From sender: " + this.olMailItem.SenderName + ". " + '\r';
@@ -297,6 +296,8 @@ namespace NewToolBar
                     // collection. Swapping these two steps would make the header always say 1.
                     for (this.glbSelection = "You have selected " + i + "e-mails. ", i = 1; i <= tCurSelection.Count; i++)
                     {
+                        // Items that are not mails are passed over.
+                        if (!(tCurSelection[i] is Microsoft.Office.Interop.Outlook.MailItem)) continue;
                         this.olMailItem = (Microsoft.Office.Interop.Outlook.MailItem)tCurSelection[i];
                         this.glbSelection = this.glbSelection + "E-Mail Number " + i.ToString() + ". " + '\r';
                         this.glbSelection = this.glbSelection + "From sender : " + this.olMailItem.SenderName + ". " + '\r';
@@ -440,15 +441,18 @@ namespace NewToolBar
                         System.Windows.Forms.MessageBox.Show("没有选择邮件！", clsPublic.glbProgramName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                     else
                         System.Windows.Forms.MessageBox.Show("No mail is Selected!", clsPublic.glbProgramName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                    // Nothing was saved, so finally shows no save message either.
+                    blSuccess = true;
                     return;
                 }
                 int i = CurSelection.Count;
-                if (i == 0)
+                if (i == 0 || (i == 1 && !(CurSelection[1] is Microsoft.Office.Interop.Outlook.MailItem)))
                 {
                     if (clsPublic.glbLangVersion == 0)
                         System.Windows.Forms.MessageBox.Show("没有选择邮件！", clsPublic.glbProgramName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                     else
                         System.Windows.Forms.MessageBox.Show("No mail is Selected!", clsPublic.glbProgramName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                    blSuccess = true;
                     return;
                 }
                 if (i == 1)
@@ -463,6 +467,7 @@ namespace NewToolBar
                 {
                     for (this.glbSelection = "You have selected " + i + "e-mails. ", i = 1; i <= CurSelection.Count; i++)
                     {
+                        if (!(CurSelection[i] is Microsoft.Office.Interop.Outlook.MailItem)) continue;
                         this.olMailItem = (Microsoft.Office.Interop.Outlook.MailItem)CurSelection[i];
                         this.glbSelection = this.glbSelection + "E-Mail Number " + i.ToString() + '\r' + ". ";
                         this.glbSelection = this.glbSelection + "From sender : " + this.olMailItem.SenderName + '\r' + ". ";
@@ -477,6 +482,7 @@ namespace NewToolBar
                         System.Windows.Forms.MessageBox.Show("邮件内容为空！", clsPublic.glbProgramName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                     else
                         System.Windows.Forms.MessageBox.Show("The mail is blank!", clsPublic.glbProgramName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                    blSuccess = true;
                     return;
                 }
                 // Any ongoing speech is stopped before rendering to a file, so the shared speaker

@@ -49,17 +49,19 @@ namespace NewToolBar
                         return "Microsoft Lili";
                     }
 
-                    // The key is opened for writing, so a caller without write access to HKLM gets
-                    // an exception, which the catch turns into an empty string.
-                    RegistryKey reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Speech\Voices\Tokens\" + pKey + @"\Attributes", true);
+                    // The key is opened read-only, so a caller without write access to HKLM can
+                    // read it too.
+                    RegistryKey reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Speech\Voices\Tokens\" + pKey + @"\Attributes", false);
                     String value = reg.GetValue("Name").ToString();
+                    reg.Close();
 
                     return value;
                 }
                 else
                 {
-                    RegistryKey reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Speech\Voices\Tokens\" + pKey + @"\Attributes", true);
+                    RegistryKey reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Speech\Voices\Tokens\" + pKey + @"\Attributes", false);
                     String value = reg.GetValue("Name").ToString();
+                    reg.Close();
 
                     return value;
                 }
@@ -154,6 +156,7 @@ namespace NewToolBar
                 }
             }
             catch { }
+            if (reg != null) reg.Close();
         }
         public void readOneSen(string Sen)
         {
