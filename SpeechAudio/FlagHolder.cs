@@ -8,6 +8,6 @@ namespace FlagHolder
         /// <summary>
         /// When set, SelectVoice takes the first voice of a fixed query instead of the name.
         /// </summary>
-        public static bool Sp4Q7AO3u = false;
+        public static bool UseFixedVoiceQuery = false;
     }
 }

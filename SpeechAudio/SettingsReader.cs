@@ -12,7 +12,7 @@ namespace SettingsReader
         /// The value of key in the file's [section]; "" when the file, the section or the key is
         /// missing. Names are compared ignoring case, as Windows does.
         /// </summary>
-        public static string n(string section, string key, string file)
+        public static string ReadValue(string section, string key, string file)
         {
             if (!File.Exists(file))
             {

@@ -24,7 +24,7 @@ namespace SpeechAudio
         /// SVSFPersistXML keeps XML state changes made inside the spoken text in effect for later
         /// Speak calls on the same voice.
         /// </summary>
-        private SpeechVoiceSpeakFlags _flag = SpeechVoiceSpeakFlags.SVSFPersistXML;
+        private SpeechVoiceSpeakFlags _speakFlags = SpeechVoiceSpeakFlags.SVSFPersistXML;
 
         /// <summary>
         /// Create-for-write replaces any existing file at the target path.
@@ -49,11 +49,11 @@ namespace SpeechAudio
             _voice = new SpVoice();
             if (File.Exists(Application.StartupPath + StringResources.Strings.HJwc7ix3Q(1110)))
             {
-                AudioFormatName = SettingsReader.SettingsLookup.n(StringResources.Strings.HJwc7ix3Q(1144), StringResources.Strings.HJwc7ix3Q(1168), Application.StartupPath + StringResources.Strings.HJwc7ix3Q(1180));
+                AudioFormatName = SettingsReader.SettingsLookup.ReadValue(StringResources.Strings.HJwc7ix3Q(1144), StringResources.Strings.HJwc7ix3Q(1168), Application.StartupPath + StringResources.Strings.HJwc7ix3Q(1180));
             }
             else
             {
-                AudioFormatName = SettingsReader.SettingsLookup.n(StringResources.Strings.HJwc7ix3Q(1214), StringResources.Strings.HJwc7ix3Q(1238), Application.StartupPath + StringResources.Strings.HJwc7ix3Q(1250));
+                AudioFormatName = SettingsReader.SettingsLookup.ReadValue(StringResources.Strings.HJwc7ix3Q(1214), StringResources.Strings.HJwc7ix3Q(1238), Application.StartupPath + StringResources.Strings.HJwc7ix3Q(1250));
             }
             // An empty setting falls back to a built-in name. The value must name a
             // SpeechAudioFormatType member, because it is parsed later with Enum.Parse, ignoring
@@ -73,9 +73,9 @@ namespace SpeechAudio
         {
             try
             {
-                if (FlagHolder.Options.Sp4Q7AO3u)
+                if (FlagHolder.Options.UseFixedVoiceQuery)
                 {
-                    ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(1334), "").Item(0);
+                    this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(1334), "").Item(0);
                 }
                 else
                 {
@@ -117,91 +117,91 @@ namespace SpeechAudio
                         switch (voiceIndex)
                         {
                             case 0:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(1750), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(1750), "").Item(0);
 
                                 break;
                             case 1:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(1772), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(1772), "").Item(0);
 
                                 break;
                             case 2:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(1794), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(1794), "").Item(0);
 
                                 break;
                             case 3:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(1816), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(1816), "").Item(0);
 
                                 break;
                             case 4:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(1838), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(1838), "").Item(0);
 
                                 break;
                             case 5:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(1860), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(1860), "").Item(0);
 
                                 break;
                             case 6:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(1886), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(1886), "").Item(0);
 
                                 break;
                             case 7:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(1914), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(1914), "").Item(0);
 
                                 break;
                             case 8:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(1946), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(1946), "").Item(0);
 
                                 break;
                             case 9:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(1974), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(1974), "").Item(0);
 
                                 break;
                             case 10:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(2000), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(2000), "").Item(0);
 
                                 break;
                             case 11:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(2032), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(2032), "").Item(0);
 
                                 break;
                             case 12:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(2062), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(2062), "").Item(0);
 
                                 break;
                             case 13:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(2094), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(2094), "").Item(0);
 
                                 break;
                             case 14:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(2124), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(2124), "").Item(0);
 
                                 break;
                             case 15:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(2152), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(2152), "").Item(0);
 
                                 break;
                             case 16:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(2176), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(2176), "").Item(0);
 
                                 break;
                             case 17:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(2206), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(2206), "").Item(0);
 
                                 break;
                             case 18:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(2232), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(2232), "").Item(0);
 
                                 break;
                             case 19:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(2258), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(2258), "").Item(0);
 
                                 break;
                             case 20:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(2288), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(2288), "").Item(0);
 
                                 break;
                             case 21:
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices(StringResources.Strings.HJwc7ix3Q(2312), "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices(StringResources.Strings.HJwc7ix3Q(2312), "").Item(0);
 
                                 break;
                         }
@@ -212,9 +212,9 @@ namespace SpeechAudio
                         // voice. The voice is then picked by its position in that list, so list
                         // order must match GetVoices order.
                         this.VoiceList.Items.Clear();
-                        for (int index = 0; index < ((SpVoice)this._voice).GetVoices("", "").Count; index++)
+                        for (int index = 0; index < this._voice.GetVoices("", "").Count; index++)
                         {
-                            this.VoiceList.Items.Add(((SpVoice)this._voice).GetVoices("", "").Item(index).GetAttribute(StringResources.Strings.HJwc7ix3Q(2346)));
+                            this.VoiceList.Items.Add(this._voice.GetVoices("", "").Item(index).GetAttribute(StringResources.Strings.HJwc7ix3Q(2346)));
                         }
                         // A null name throws here and is caught by the outer catch, after the list
                         // has already been refilled. An empty or blank name leaves the current
@@ -225,11 +225,11 @@ namespace SpeechAudio
                             // and the first installed voice is used instead.
                             try
                             {
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices("", "").Item(this.VoiceList.Items.IndexOf(voiceName));
+                                this._voice.Voice = this._voice.GetVoices("", "").Item(this.VoiceList.Items.IndexOf(voiceName));
                             }
                             catch (Exception excep)
                             {
-                                ((SpVoice)this._voice).Voice = ((SpVoice)this._voice).GetVoices("", "").Item(0);
+                                this._voice.Voice = this._voice.GetVoices("", "").Item(0);
                                 Console.WriteLine(excep.ToString());
                             }
 
@@ -261,13 +261,11 @@ namespace SpeechAudio
         /// </summary>
         public String FormatTag(String content, int firstValue, int secondValue)
         {
-            String text = "";
-            text = StringResources.Strings.HJwc7ix3Q(2358) + content + StringResources.Strings.HJwc7ix3Q(2414);
+            String text = StringResources.Strings.HJwc7ix3Q(2358) + content + StringResources.Strings.HJwc7ix3Q(2414);
             text += StringResources.Strings.HJwc7ix3Q(2422) + firstValue.ToString() + StringResources.Strings.HJwc7ix3Q(2454);
             text += StringResources.Strings.HJwc7ix3Q(2462) + secondValue.ToString() + StringResources.Strings.HJwc7ix3Q(2496);
 
-            string o = text.ToString();
-            return o;
+            return text;
         }
         public void SpeakToTempFile(string targetPath, string text, int option)
         {
@@ -276,27 +274,27 @@ namespace SpeechAudio
             // object cannot speak again. Callers must use GetInstance() to get a fresh engine
             // before the next call.
             System.Threading.Thread.Sleep(300);
-            ((SpFileStream)this.AudioStream).Format.Type = (SpeechAudioFormatType)Enum.Parse(typeof(SpeechAudioFormatType), this.AudioFormatName, true);
+            this.AudioStream.Format.Type = (SpeechAudioFormatType)Enum.Parse(typeof(SpeechAudioFormatType), this.AudioFormatName, true);
             // The intermediate wave file lives under the user's application-data folder and is
             // overwritten on every call.
-            string mmmm = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + StringResources.Strings.HJwc7ix3Q(2504);
-            ((SpFileStream)this.AudioStream).Open(mmmm, this._spStreamFileMode, false);
+            string tempWavePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + StringResources.Strings.HJwc7ix3Q(2504);
+            this.AudioStream.Open(tempWavePath, this._spStreamFileMode, false);
             System.Threading.Thread.Sleep(300);
             // DoEvents pumps the message queue because this runs on the UI thread. Event handlers,
             // including ones that call back into this engine, can run here.
             Application.DoEvents();
-            ((SpVoice)this._voice).AudioOutputStream = (SpeechLib.ISpeechBaseStream)this.AudioStream;
-            ((SpVoice)this._voice).Speak(text, this._flag);
+            this._voice.AudioOutputStream = this.AudioStream;
+            this._voice.Speak(text, this._speakFlags);
             System.Threading.Thread.Sleep(300);
             Application.DoEvents();
-            ((SpVoice)this._voice).WaitUntilDone(-1);
-            ((SpFileStream)this.AudioStream).Close();
+            this._voice.WaitUntilDone(-1);
+            this.AudioStream.Close();
             Application.DoEvents();
             this.AudioStream = null;
             TtsEngine.Instance = null;
             Marshal.ReleaseComObject(this._voice);
             // This encodes the finished temp wave file to MP3 at targetPath.
-            EncodeToMp3(mmmm, targetPath, true, 20);
+            EncodeToMp3(tempWavePath, targetPath, true, 20);
         }
         public void EncodeFile(string sourcePath, string targetPath, bool flag)
         {
@@ -312,57 +310,50 @@ namespace SpeechAudio
             if (fps < 0) { fps = 0; }
             try
             {
-                int b1;
-                int read = 0;
-                bool MPEG1 = true;
+                int chunkSize;
+                int samplesRead = 0;
+                bool reading = true;
 
-                AudioFile2 mm1 = new AudioFile2Class();
-                AudioFile2 mm2 = new AudioFile2Class();
+                AudioFile2 mp3File = new AudioFile2Class();
+                AudioFile2 waveFile = new AudioFile2Class();
 
-                mm1.Register(StringResources.Strings.HJwc7ix3Q(2532), StringResources.Strings.HJwc7ix3Q(2552));
-                mm2.Register(StringResources.Strings.HJwc7ix3Q(2580), StringResources.Strings.HJwc7ix3Q(2600));
+                mp3File.Register(StringResources.Strings.HJwc7ix3Q(2532), StringResources.Strings.HJwc7ix3Q(2552));
+                waveFile.Register(StringResources.Strings.HJwc7ix3Q(2580), StringResources.Strings.HJwc7ix3Q(2600));
 
+                waveFile.OpenFile(sourcePath, FormatTypeConstants.FORMAT_UNKNOWN, FlagOpen.FILE_READ);
+                mp3File.SetFormatMP3(FrequencyConstants.FREQ_44100, BitrateConstants.BITRATE_160, ChannelsConstants.MODE_STEREO);
 
-                string SinK2 = "";
-                SinK2 = targetPath;
-
-                mm2.OpenFile(sourcePath, FormatTypeConstants.FORMAT_UNKNOWN, FlagOpen.FILE_READ);
-                mm1.SetFormatMP3(FrequencyConstants.FREQ_44100, BitrateConstants.BITRATE_160, ChannelsConstants.MODE_STEREO);
-
-                mm1.CreateFile(SinK2, FormatTypeConstants.FORMAT_MP3);
+                mp3File.CreateFile(targetPath, FormatTypeConstants.FORMAT_MP3);
                 // The output takes the source's frequency and channel layout. This call comes
                 // after the MP3 format is set, and both must come after the source is open.
-                mm1.SetFormatArray(mm2.ArrayFrequency, mm2.ArrayChannels);
+                mp3File.SetFormatArray(waveFile.ArrayFrequency, waveFile.ArrayChannels);
 
                 // The chunk size equals the source sample rate, so each read requests about one
                 // second of audio. For example, a 44100 Hz source gives 44100 samples per read.
-                b1 = (int)mm2.ArrayFrequency;
-                MPEG1 = true;
-                int calc = 0;
+                chunkSize = (int)waveFile.ArrayFrequency;
 
-                while (MPEG1)
+                while (reading)
                 {
-                    Array pData = mm2.ReadFile(b1);
+                    Array pData = waveFile.ReadFile(chunkSize);
 
                     // This converts the array length to frames per channel. For example, 88200
                     // interleaved stereo values give 88200 / 2 = 44100. A read that returns
                     // less than one frame ends the loop, which is how end of file is detected.
-                    long granules = pData.Length / (int)mm2.nChannels;
+                    long granules = pData.Length / (int)waveFile.nChannels;
 
                     if (granules < 1)
                     {
-                        MPEG1 = false;
+                        reading = false;
                     }
                     else
                     {
                         Application.DoEvents();
-                        mm1.WriteFile(ref pData);
-                        calc = (int)granules;
-                        read += calc;
+                        mp3File.WriteFile(ref pData);
+                        samplesRead += (int)granules;
 
                         // This keeps the running sample count within the source total, because the
                         // last chunk's rounding can overshoot.
-                        if (read > mm2.nSamples) { read = mm2.nSamples; }
+                        if (samplesRead > waveFile.nSamples) { samplesRead = waveFile.nSamples; }
 
                         Application.DoEvents();
 
@@ -370,17 +361,14 @@ namespace SpeechAudio
                     }
                 }
 
-                mm1.CloseFile();
-                mm2.CloseFile();
+                mp3File.CloseFile();
+                waveFile.CloseFile();
 
 
             }
             catch (Exception err)
             {
                 Console.WriteLine(err.ToString());
-            }
-            finally
-            {
             }
         }
         /// <summary>
@@ -395,15 +383,15 @@ namespace SpeechAudio
                 this.AudioStream = new SpFileStreamClass();
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(150);
-                ((SpFileStream)this.AudioStream).Format.Type = (SpeechAudioFormatType)Enum.Parse(typeof(SpeechAudioFormatType), this.AudioFormatName, true);
-                ((SpFileStream)this.AudioStream).Open(filePath, this._spStreamFileMode, false);
-                ((SpVoice)this._voice).AllowAudioOutputFormatChangesOnNextSet = false;
+                this.AudioStream.Format.Type = (SpeechAudioFormatType)Enum.Parse(typeof(SpeechAudioFormatType), this.AudioFormatName, true);
+                this.AudioStream.Open(filePath, this._spStreamFileMode, false);
+                this._voice.AllowAudioOutputFormatChangesOnNextSet = false;
                 Application.DoEvents();
-                ((SpVoice)this._voice).AudioOutputStream = (SpeechLib.ISpeechBaseStream)this.AudioStream;
-                ((SpVoice)this._voice).Speak(text, this._flag);
+                this._voice.AudioOutputStream = this.AudioStream;
+                this._voice.Speak(text, this._speakFlags);
                 Application.DoEvents();
-                ((SpVoice)this._voice).WaitUntilDone(-1);
-                ((SpFileStream)this.AudioStream).Close();
+                this._voice.WaitUntilDone(-1);
+                this.AudioStream.Close();
                 this.AudioStream = null;
                 System.Threading.Thread.Sleep(150);
                 Application.DoEvents();

@@ -44,10 +44,10 @@ namespace Tests
         public void SettingsLookup_FindsTheKeyInItsSection_AndGivesEmptyWhenFileSectionOrKeyIsMissing()
         {
             string strIni = Ui.TextFile("[Other]\nFormat=wrong\n[Audio]\n; comment\n format = SAFT8kHz8BitMono \n");
-            Assert.Equal("SAFT8kHz8BitMono", Word::SettingsReader.SettingsLookup.n("audio", "Format", strIni));
-            Assert.Equal("", Word::SettingsReader.SettingsLookup.n("Audio", "Format", strIni + ".missing"));
-            Assert.Equal("", Word::SettingsReader.SettingsLookup.n("Video", "Format", strIni));
-            Assert.Equal("", Word::SettingsReader.SettingsLookup.n("Audio", "Rate", strIni));
+            Assert.Equal("SAFT8kHz8BitMono", Word::SettingsReader.SettingsLookup.ReadValue("audio", "Format", strIni));
+            Assert.Equal("", Word::SettingsReader.SettingsLookup.ReadValue("Audio", "Format", strIni + ".missing"));
+            Assert.Equal("", Word::SettingsReader.SettingsLookup.ReadValue("Video", "Format", strIni));
+            Assert.Equal("", Word::SettingsReader.SettingsLookup.ReadValue("Audio", "Rate", strIni));
         }
     }
 }
