@@ -11,7 +11,7 @@ namespace NewToolBar
     /// </summary>
     public class clsCommon
     {
-        public string sMakrReader = "<set xml=true>";
+        public string sMarkReader = "<set xml=true>";
         /// <summary>
         /// SAPI XML tag that inserts a 300 ms pause when the text is spoken with XML parsing turned
         /// on.

@@ -321,11 +321,11 @@ namespace NewToolBar
                         {
                             // RegRead throws when the value is missing, and the empty catch then
                             // leaves the speaker's current voice in place.
-                            string tt = objStype.InvokeMember("RegRead", BindingFlags.InvokeMethod, null, objShellObj, new object[] { tRegPath }).ToString();
+                            string tVoiceName = objStype.InvokeMember("RegRead", BindingFlags.InvokeMethod, null, objShellObj, new object[] { tRegPath }).ToString();
                             // An empty registry value means no voice has been chosen yet. For
                             // language 0 the first available voice in glbVoice order is taken, and
                             // otherwise the first installed voice is used.
-                            if (tt == "")
+                            if (tVoiceName == "")
                             {
                                 string tsVoice = "";
                                 SpVoice voiceTest_ = new SpVoiceClass();
@@ -338,7 +338,7 @@ namespace NewToolBar
                                         {
                                             if (tsVoice == voiceObj_.GetAttribute("Name").ToString())
                                             {
-                                                tt = tsVoice;
+                                                tVoiceName = tsVoice;
                                                 // Setting tp to the array length ends the outer loop
                                                 // after the inner break, so the first match wins.
                                                 tp = clsPublic.glbVoice.Length;
@@ -349,10 +349,10 @@ namespace NewToolBar
                                 }
                                 else
                                 {
-                                    tt = voiceTest_.GetVoices("", "").Item(0).GetAttribute("Name").ToString();
+                                    tVoiceName = voiceTest_.GetVoices("", "").Item(0).GetAttribute("Name").ToString();
                                 }
                             }
-                            cSpeaker.SetVoice(tt);
+                            cSpeaker.SetVoice(tVoiceName);
                         }
                         catch
                         {
@@ -399,12 +399,10 @@ namespace NewToolBar
                 // The whole stop is inside an empty catch.
                 cSpeaker.Stop();
                 SetButtonCaption(cmdBbtnRead, "Read");
-                Microsoft.Office.Interop.Outlook.Inspector CurInspector;
                 // Every open inspector's toggle button is reset, not just the active one, because
                 // any of them may show "Pause".
-                foreach (Microsoft.Office.Interop.Outlook.Inspector tmpInspector in this.CurApplication.Inspectors)
+                foreach (Microsoft.Office.Interop.Outlook.Inspector CurInspector in this.CurApplication.Inspectors)
                 {
-                    CurInspector = (Microsoft.Office.Interop.Outlook.Inspector)tmpInspector;
                     // GetCurButton is asked for "Pause", the caption the button shows while
                     // speaking, and it is relabelled to "Read".
                     SetButtonCaption(GetCurButton(CurInspector, "Pause"), "Read");
@@ -677,7 +675,6 @@ namespace NewToolBar
             this.cSpeaker.EventReadEnded -= new clsSpeaker.ReadEnded(this.cSpeaker_EventReadEnded);
             this.cSpeaker = null;
             this.OLInspectors = null;
-            object functionName = Missing.Value;
             this.CurApplication = null;
             //这就是赋值为null等之后再执行的代码，已经把对象的引用关系都清了
             System.GC.Collect();
@@ -690,7 +687,6 @@ namespace NewToolBar
 
         public void OnBeginShutdown(ref System.Array custom)
         {
-            object objTemp = Type.Missing;
             // Only bars named "valmeno" in the active explorer are deleted. This throws if no
             // explorer is open at shutdown.
             foreach (Microsoft.Office.Core.CommandBar t_CmdBar in this.CurApplication.ActiveExplorer().CommandBars)
@@ -721,10 +717,8 @@ namespace NewToolBar
             try
             {
                 SetButtonCaption(cmdBbtnRead, "Read");
-                Microsoft.Office.Interop.Outlook.Inspector CurInspector;
-                foreach (Microsoft.Office.Interop.Outlook.Inspector tmpInspector in this.CurApplication.Inspectors)
+                foreach (Microsoft.Office.Interop.Outlook.Inspector CurInspector in this.CurApplication.Inspectors)
                 {
-                    CurInspector = (Microsoft.Office.Interop.Outlook.Inspector)tmpInspector;
                     SetButtonCaption(GetCurButton(CurInspector, "Pause"), "Read");
                 }
             }
@@ -900,8 +894,8 @@ namespace NewToolBar
                         tRegPath = @"HKEY_CURRENT_USER\SOFTWARE\JalriVo\Office\OutlookReader";
                         try
                         {
-                            string tt = objStype.InvokeMember("RegRead", BindingFlags.InvokeMethod, null, objShellObj, new object[] { tRegPath }).ToString();
-                            cSpeaker.SetVoice(tt);
+                            string tVoiceName = objStype.InvokeMember("RegRead", BindingFlags.InvokeMethod, null, objShellObj, new object[] { tRegPath }).ToString();
+                            cSpeaker.SetVoice(tVoiceName);
                         }
                         catch
                         {
@@ -921,13 +915,13 @@ namespace NewToolBar
                         tContinue = false;
                         break;
                     case SpeakState.S_PAUSE:
-                        string swordString = BuildSelection();
+                        string tPausedSelection = BuildSelection();
                         // A different selection or item while paused means this is a new request,
                         // so stop and restart rather than resuming stale text.
-                        if (glbSelection != swordString)
+                        if (glbSelection != tPausedSelection)
                         {
                             cmdBbtnStop_Click(cmdBbtnStop, ref pBool);
-                            glbSelection = swordString;
+                            glbSelection = tPausedSelection;
                         }
                         else
                         {
@@ -940,13 +934,13 @@ namespace NewToolBar
                         }
                         break;
                     case SpeakState.S_READING:
-                        string Word_String_2 = BuildSelection();
+                        string tReadingSelection = BuildSelection();
                         // The same rule applies while reading. Pressing the button on unchanged
                         // text pauses it, and changed text restarts.
-                        if (glbSelection != Word_String_2)
+                        if (glbSelection != tReadingSelection)
                         {
                             cmdBbtnStop_Click(cmdBbtnStop, ref pBool);
-                            glbSelection = Word_String_2;
+                            glbSelection = tReadingSelection;
                         }
                         else
                         {
@@ -1050,8 +1044,8 @@ namespace NewToolBar
                     tRegPath = @"HKEY_CURRENT_USER\SOFTWARE\JalriVo\Office\OutlookReader";
                     try
                     {
-                        string tt = objStype.InvokeMember("RegRead", BindingFlags.InvokeMethod, null, objShellObj, new object[] { tRegPath }).ToString();
-                        cSpeaker.SetVoice(tt);
+                        string tVoiceName = objStype.InvokeMember("RegRead", BindingFlags.InvokeMethod, null, objShellObj, new object[] { tRegPath }).ToString();
+                        cSpeaker.SetVoice(tVoiceName);
                     }
                     catch
                     {

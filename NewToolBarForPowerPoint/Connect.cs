@@ -132,13 +132,13 @@ namespace NewToolBar
 		private CommandBarButton MakeNewButton(CommandBar pCommandBar,string pCaption,
 			string pTag, int pFaceID,_CommandBarButtonEvents_ClickEventHandler pClickEventHandler)
 		{
-			object missingType1 = Type.Missing;
+			object missingType = Type.Missing;
 			
 			try
 			{
 				CommandBarButton NewBtn = (CommandBarButton)pCommandBar.Controls.Add(
-					MsoControlType.msoControlButton,missingType1,missingType1,missingType1,
-					missingType1);
+					MsoControlType.msoControlButton,missingType,missingType,missingType,
+					missingType);
 
 				NewBtn.Caption = pCaption;
 				NewBtn.Tag = pTag;
@@ -156,7 +156,7 @@ namespace NewToolBar
 		private CommandBarButton AddButton(string pCaption,int pFaceID,Bitmap pBitmap
 			,_CommandBarButtonEvents_ClickEventHandler pClickEventHandler)
 		{
-			object missingType1 = Type.Missing;
+			object missingType = Type.Missing;
 
 			try
 			{
@@ -170,8 +170,8 @@ namespace NewToolBar
 				catch
 				{
 					NewBtn = (CommandBarButton)cmdToolBar.Controls.Add(
-						MsoControlType.msoControlButton,missingType1,missingType1,missingType1,
-						missingType1);
+						MsoControlType.msoControlButton,missingType,missingType,missingType,
+						missingType);
 				}
              
 				NewBtn.Caption = pCaption;
@@ -202,7 +202,7 @@ namespace NewToolBar
 			,int pFaceID,Bitmap pBitmap
 			,_CommandBarButtonEvents_ClickEventHandler pClickEventHandler)
 		{
-			object missingType7 = Type.Missing;
+			object missingType = Type.Missing;
 
 			try
 			{
@@ -217,8 +217,8 @@ namespace NewToolBar
 				catch
 				{
 					NewBtn = (CommandBarButton)cmdToolBar.Controls.Add(
-						Microsoft.Office.Core.MsoControlType.msoControlButton,missingType7,missingType7,missingType7,
-						missingType7);
+						Microsoft.Office.Core.MsoControlType.msoControlButton,missingType,missingType,missingType,
+						missingType);
 				}
 				NewBtn.Style = MsoButtonStyle.msoButtonIconAndCaption; 	
              
@@ -256,14 +256,12 @@ namespace NewToolBar
                 cSpeaker.EventReadEnded += new clsSpeaker.ReadEnded(cSpeaker_EventReadEnded);               
 				clsPublic.HadInstantiate = false;
 			}
-            Type t = typeof(WScript.Shell); 
-			Object MyWFS; 
-			MyWFS = Activator.CreateInstance(t); 
+            Type objType = typeof(WScript.Shell); 
+			Object objShell; 
+			objShell = Activator.CreateInstance(objType); 
 
-			string szGet="";
+			string strKey="";
 
-
-			Bitmap bm=null;
 			// The single Read button cycles through the speaker's state. Ready starts reading,
 			// Reading pauses, and Pause resumes. The caption is set to the action the next click
 			// will perform.
@@ -300,25 +298,25 @@ namespace NewToolBar
 					{
 					}
 				
-					szGet = "HKEY_CURRENT_USER\\SOFTWARE\\FlameReader\\Office\\PowerPointReader";
+					strKey = "HKEY_CURRENT_USER\\SOFTWARE\\FlameReader\\Office\\PowerPointReader";
 					try
 					{
-						string strVoice = t.InvokeMember("RegRead",
+						string strVoice = objType.InvokeMember("RegRead",
 							BindingFlags.InvokeMethod,null,
-							MyWFS,new object[]{szGet}).ToString();
+							objShell,new object[]{strKey}).ToString();
 						// An empty stored voice means none was chosen. In language mode 0, the
 						// first entry of glbVoice that is installed is used. In any other mode,
 						// the first installed voice is used.
 						if(strVoice=="")
 						{
 							string strDefaultVoice="";
-							SpVoice p1Speaker = new SpVoice();
+							SpVoice objVoice = new SpVoice();
 							if(clsPublic.glbLangVersion == 0)
 							{
 								for(int i=0;i<clsPublic.glbVoice.Length;i++)
 								{
 									strDefaultVoice = clsPublic.GetVoiceEN(clsPublic.glbVoice[i]);
-									foreach( ISpeechObjectToken voice in p1Speaker.GetVoices("","") )
+									foreach( ISpeechObjectToken voice in objVoice.GetVoices("","") )
 									{
 										if(strDefaultVoice == voice.GetAttribute("Name"))
 										{
@@ -334,7 +332,7 @@ namespace NewToolBar
 							}
 							else
 							{
-								strVoice = p1Speaker.GetVoices("","").Item(0).GetAttribute("Name");
+								strVoice = objVoice.GetVoices("","").Item(0).GetAttribute("Name");
 							}
 
 						}
@@ -348,13 +346,13 @@ namespace NewToolBar
 					}
 					
 
-					szGet = "HKEY_CURRENT_USER\\SOFTWARE\\FlameReader\\Office\\PowerPointRate";
+					strKey = "HKEY_CURRENT_USER\\SOFTWARE\\FlameReader\\Office\\PowerPointRate";
 					try
 					{
 						// A missing or non-numeric rate value throws here and leaves the current
 						// rate in place.
-						int inRate = int.Parse(t.InvokeMember("RegRead",
-							BindingFlags.InvokeMethod,null,MyWFS,new object[]{szGet}).ToString());
+						int inRate = int.Parse(objType.InvokeMember("RegRead",
+							BindingFlags.InvokeMethod,null,objShell,new object[]{strKey}).ToString());
 						cSpeaker.SetRate(clsCommon.GetRealSpeed(inRate));
 					}
 					catch(Exception)
@@ -405,7 +403,7 @@ namespace NewToolBar
 			FrmFlash fFlash = new FrmFlash();
 			bool blnSucceeded = false;
 			bool blnCancel = false;
-			string path1 = "";
+			string strSavePath = "";
 			try
 			{
 				SaveFileDialog sfd = new SaveFileDialog();
@@ -433,16 +431,16 @@ namespace NewToolBar
 					cmdBbtnOption.Enabled = false;
 					Application.DoEvents();
 
-					string str1 = "";
+					string strSuffix = "";
 					if(sfd.FilterIndex==1)
-						str1 = ".mp3";
+						strSuffix = ".mp3";
 					else
-						str1 = ".wav";
+						strSuffix = ".wav";
 					//判断文件后缀
-					if(sfd.FileName.Substring(sfd.FileName.Length-4,4)!=str1)
-						path1 = sfd.FileName +	str1;
+					if(sfd.FileName.Substring(sfd.FileName.Length-4,4)!=strSuffix)
+						strSavePath = sfd.FileName +	strSuffix;
 					else
-						path1 = sfd.FileName;
+						strSavePath = sfd.FileName;
 
 					Application.DoEvents();
 
@@ -463,38 +461,38 @@ namespace NewToolBar
 						strReadText="No slide is selected";
 					}
 
-					Type t = typeof(WScript.Shell); 
-					Object MyWFS; 
-					MyWFS = Activator.CreateInstance(t); 
+					Type objType = typeof(WScript.Shell); 
+					Object objShell; 
+					objShell = Activator.CreateInstance(objType); 
 
-					string szGet="";
-					szGet = "HKEY_CURRENT_USER\\SOFTWARE\\FlameReader\\Office\\PowerPointReader";
+					string strKey="";
+					strKey = "HKEY_CURRENT_USER\\SOFTWARE\\FlameReader\\Office\\PowerPointReader";
 					try
 					{
-						string strVoice = t.InvokeMember("RegRead",
+						string strVoice = objType.InvokeMember("RegRead",
 							BindingFlags.InvokeMethod,null,
-							MyWFS,new object[]{szGet}).ToString();
+							objShell,new object[]{strKey}).ToString();
 
 						cSpeaker.SetVoice(strVoice);
 					}
 					catch(Exception){}
 					
 
-					szGet = "HKEY_CURRENT_USER\\SOFTWARE\\FlameReader\\Office\\PowerPointRate";
+					strKey = "HKEY_CURRENT_USER\\SOFTWARE\\FlameReader\\Office\\PowerPointRate";
 					try
 					{
-						int inRate = int.Parse(t.InvokeMember("RegRead",
-							BindingFlags.InvokeMethod,null,MyWFS,new object[]{szGet}).ToString());
+						int inRate = int.Parse(objType.InvokeMember("RegRead",
+							BindingFlags.InvokeMethod,null,objShell,new object[]{strKey}).ToString());
 						cSpeaker.SetRate(clsCommon.GetRealSpeed(inRate));
 					}
 					catch(Exception){}
 					
-					szGet = "HKEY_CURRENT_USER\\SOFTWARE\\FlameReader\\Office\\PowerPointOutput";
+					strKey = "HKEY_CURRENT_USER\\SOFTWARE\\FlameReader\\Office\\PowerPointOutput";
 					string strOutput = "";
 					try
 					{
-						strOutput = t.InvokeMember("RegRead",
-							BindingFlags.InvokeMethod,null,MyWFS,new object[]{szGet}).ToString();
+						strOutput = objType.InvokeMember("RegRead",
+							BindingFlags.InvokeMethod,null,objShell,new object[]{strKey}).ToString();
 					}
 					catch
 					{
@@ -503,22 +501,22 @@ namespace NewToolBar
 					}
 
 
-					string strPath = path1;
+					string strPath = strSavePath;
 					// SAPI can only write WAV, so an MP3 target is first recorded to a WAV file
 					// with the same base name and then converted. For example, "talk.mp3" is
 					// recorded to "talk.wav".
-					if(path1.Substring(path1.Length-3,3).ToUpper()!="WAV")
+					if(strSavePath.Substring(strSavePath.Length-3,3).ToUpper()!="WAV")
 					{
-						strPath = path1.Substring(0,path1.Length-4)+".wav";
+						strPath = strSavePath.Substring(0,strSavePath.Length-4)+".wav";
 					}
 
 					if(cSpeaker.SaveToWav(strPath,strReadText,cSpeaker.GetAudioFormatType(strOutput)))
 					{
 						blnSucceeded = true;
-						if(path1.Substring(path1.Length-3,3).ToUpper()=="MP3")
+						if(strSavePath.Substring(strSavePath.Length-3,3).ToUpper()=="MP3")
 						{
 							//WavToMp3
-							if(!cSpeaker.WavToMp3(strPath,path1))
+							if(!cSpeaker.WavToMp3(strPath,strSavePath))
 							{
 								blnSucceeded = false;
 							}
@@ -533,7 +531,7 @@ namespace NewToolBar
 						}
 						// The audio is placed on the slide only after SaveToWav reported success.
 						// If only the MP3 conversion failed, the file is still inserted.
-						this.InsertAudioFile(path1);	
+						this.InsertAudioFile(strSavePath);	
 					}
 					else
 						blnSucceeded = false;
@@ -576,8 +574,8 @@ namespace NewToolBar
 						{
 							// On failure, a partial output file is removed so no broken audio is
 							// left behind.
-							if(File.Exists(path1))
-								File.Delete(path1);
+							if(File.Exists(strSavePath))
+								File.Delete(strSavePath);
 							fFlash.Dispose();
 						}
 						catch
@@ -616,7 +614,6 @@ namespace NewToolBar
 			cSpeaker.EventReadEnded -= new clsSpeaker.ReadEnded(cSpeaker_EventReadEnded);
 
 			cSpeaker = null;
-			object ob = Type.Missing;
 			CurApplication = null;
 			// Collecting twice, with the finalizers awaited in between, releases the COM wrappers
 			// held by the add-in so the host process can shut down.
@@ -632,7 +629,6 @@ namespace NewToolBar
 	
 		public void OnBeginShutdown(ref System.Array custom)
 		{
-			object ob = Type.Missing;
 			foreach (CommandBar cmdbar in CurApplication.CommandBars)
 			{
 				// Only the toolbar named "valmeno" is removed. Other command bars are left alone.
@@ -656,7 +652,6 @@ namespace NewToolBar
 		{
 			try
 			{
-				Bitmap bm = null;
 				this.SetButtonCaption(cmdBbtnRead,"Read");
 				
 				if(glbIsPaused==false)
@@ -802,14 +797,14 @@ namespace NewToolBar
 		}
 
 		////////////////////////////////////////////////
-		private string TextFromShape(POWERPOINT.Shape pSharp)
+		private string TextFromShape(POWERPOINT.Shape pShape)
 		{
 			string strText="";
 
-			switch(pSharp.Type)
+			switch(pShape.Type)
 			{
 				case Microsoft.Office.Core.MsoShapeType.msoTable:
-					POWERPOINT.Table table= pSharp.Table;
+					POWERPOINT.Table table= pShape.Table;
 					int rows = table.Rows.Count;
 					int cols = table.Columns.Count;
 
@@ -827,11 +822,11 @@ namespace NewToolBar
 				case Microsoft.Office.Core.MsoShapeType.msoTextBox:
 				case Microsoft.Office.Core.MsoShapeType.msoScriptAnchor:
 				default:
-					if(pSharp.HasTextFrame == Microsoft.Office.Core.MsoTriState.msoTrue)
+					if(pShape.HasTextFrame == Microsoft.Office.Core.MsoTriState.msoTrue)
 					{
-						if(pSharp.TextFrame.HasText == Microsoft.Office.Core.MsoTriState.msoTrue)
+						if(pShape.TextFrame.HasText == Microsoft.Office.Core.MsoTriState.msoTrue)
 						{
-							strText = pSharp.TextFrame.TextRange.Text;
+							strText = pShape.TextFrame.TextRange.Text;
 						}
 
 					}

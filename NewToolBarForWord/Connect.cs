@@ -80,7 +80,6 @@ namespace NewToolBar
         private Microsoft.Office.Core.CommandBar AddToolbar(string pToolbarName)
         {
             Microsoft.Office.Core.CommandBar newToolbar = null;
-            Object paramMissing = Missing.Value;
 
             Microsoft.Office.Core.CommandBars oCommandBars = null;
             try
@@ -95,7 +94,6 @@ namespace NewToolBar
                 catch (Exception er)
                 {
                     object explorer = applicationObjectType.InvokeMember("ActiveExplorer", BindingFlags.GetProperty, null, applicationObject, null);
-                    Type explorerType = explorer.GetType();
 
                     applicationObjectType = explorer.GetType();
 
@@ -103,7 +101,7 @@ namespace NewToolBar
                 }
                 
                 object paramTemporary = Missing.Value;
-                newToolbar = (Microsoft.Office.Core.CommandBar)oCommandBars.Add(pToolbarName, Microsoft.Office.Core.MsoBarPosition.msoBarTop,paramTemporary, true);
+                newToolbar = oCommandBars.Add(pToolbarName, Microsoft.Office.Core.MsoBarPosition.msoBarTop,paramTemporary, true);
                 newToolbar.Visible = true;
                 return newToolbar;
             }
@@ -122,7 +120,7 @@ namespace NewToolBar
             try
             {
                 btnCmd = (Microsoft.Office.Core.CommandBarButton)pCommandBar.Controls.Add(
-                    (Microsoft.Office.Core.MsoControlType)Microsoft.Office.Core.MsoControlType.msoControlButton,
+                    Microsoft.Office.Core.MsoControlType.msoControlButton,
                                                                      oMissing, oMissing, oMissing, oMissing);
                 btnCmd.Caption = pCaption;
                 btnCmd.Tag = pTag;
@@ -148,7 +146,7 @@ namespace NewToolBar
                 }
                 catch
                 {
-                    btnCmd = (Microsoft.Office.Core.CommandBarButton)cmdToolBar.Controls.Add((Microsoft.Office.Core.MsoControlType)Microsoft.Office.Core.MsoControlType.msoControlButton, oMissing, oMissing, oMissing, oMissing);
+                    btnCmd = (Microsoft.Office.Core.CommandBarButton)cmdToolBar.Controls.Add(Microsoft.Office.Core.MsoControlType.msoControlButton, oMissing, oMissing, oMissing, oMissing);
                 }
                 btnCmd.Caption = pCaption;
                 btnCmd.Tag = pCaption;
@@ -181,7 +179,7 @@ namespace NewToolBar
                 }
                 catch
                 {
-                    btnCmd = (Microsoft.Office.Core.CommandBarButton)pToolBar.Controls.Add((Microsoft.Office.Core.MsoControlType)Microsoft.Office.Core.MsoControlType.msoControlButton, oMissing, oMissing, oMissing, oMissing);
+                    btnCmd = (Microsoft.Office.Core.CommandBarButton)pToolBar.Controls.Add(Microsoft.Office.Core.MsoControlType.msoControlButton, oMissing, oMissing, oMissing, oMissing);
                 }
 
                 btnCmd.Style = Microsoft.Office.Core.MsoButtonStyle.msoButtonIconAndCaption;
@@ -217,7 +215,6 @@ namespace NewToolBar
             Type objType = typeof(WScript.Shell);
             object objShell = Activator.CreateInstance(objType);
             string strKey = "";
-            Bitmap objBitmap = null;
 
             switch (cSpeaker.eState)
             {
@@ -286,7 +283,7 @@ namespace NewToolBar
                                 for (int i = 0; i < clsPublic.glbVoice.Length; i++)
                                 {
                                     strCandidate = clsPublic.GetVoiceEN(clsPublic.glbVoice[i]);
-                                    foreach (SpeechLib.ISpeechObjectToken token in ((SpeechLib.ISpeechVoice)voice).GetVoices("", ""))
+                                    foreach (SpeechLib.ISpeechObjectToken token in voice.GetVoices("", ""))
                                     {
                                         if (strCandidate == token.GetAttribute("Name").ToString())
                                         {
@@ -302,7 +299,7 @@ namespace NewToolBar
                             }
                             else
                             {
-                                strVoiceName = ((SpeechLib.ISpeechVoice)voice).GetVoices("", "").Item(0).GetAttribute("Name").ToString();
+                                strVoiceName = voice.GetVoices("", "").Item(0).GetAttribute("Name").ToString();
                             }
                         }
                         cSpeaker.SetVoice(strVoiceName);
@@ -352,7 +349,7 @@ namespace NewToolBar
                                 for (int i = 0; i < clsPublic.glbVoice.Length; i++)
                                 {
                                     strCandidate = clsPublic.GetVoiceEN(clsPublic.glbVoice[i]);
-                                    foreach (SpeechLib.ISpeechObjectToken token in ((SpeechLib.ISpeechVoice)voice).GetVoices("", ""))
+                                    foreach (SpeechLib.ISpeechObjectToken token in voice.GetVoices("", ""))
                                     {
                                         if (strCandidate == token.GetAttribute("Name").ToString())
                                         {
@@ -365,7 +362,7 @@ namespace NewToolBar
                             }
                             else
                             {
-                                strVoiceName = ((SpeechLib.ISpeechVoice)voice).GetVoices("", "").Item(0).GetAttribute("Name").ToString();
+                                strVoiceName = voice.GetVoices("", "").Item(0).GetAttribute("Name").ToString();
                             }
                         }
                         cSpeaker.SetVoice(strVoiceName);
@@ -691,7 +688,6 @@ namespace NewToolBar
 
         public void OnBeginShutdown(ref Array custom)
         {
-             Object paramMissing = Missing.Value;
              // Only command bars carrying this exact name are deleted. The name must match the one
              // the toolbar was created with. Delete failures are ignored so the other bars are
              // still checked.
@@ -732,7 +728,6 @@ namespace NewToolBar
         {
             try
             {
-                Bitmap objBitmap = null;
                 SetButtonCaption(cmdBbtnRead, "Read");
 
                 if (glbIsPaused)
