@@ -88,9 +88,7 @@ namespace FennoFen
         private void Init()
         {
             IConnectionPoint point;
-            Guid riid = new Guid(new byte[] { 
-                0xc0, 0x58, 0x16, 100, 0xc3, 0x31, 0x85, 0x45, 0x86, 8, 0x77, 0x2e, 0xdb, 0x95, 0x20, 0xfe
-             });
+            Guid riid = typeof(_IAudioLibrary2Events).GUID;
             this.m_ConnectionPointContainer.FindConnectionPoint(ref riid, out point);
             this.m_ConnectionPoint = point;
             this.m_aEventSinkHelpers = new ArrayList();
